@@ -1,0 +1,21 @@
+public class Password
+{
+    public static readonly string UrlVertretungsplan = "https://schoolapp.example/assets/passwords/vertretungsplan.txt";
+    public static readonly string UrlSchoolCalendar = "https://schoolapp.example/assets/passwords/schoolcalendar.txt";
+
+    /// <summary>
+    /// Returns the SHA-256 of the UTF-8 bytes as lowercase hex, where 32 bytes give 64 characters.
+    /// A null str throws.
+    /// </summary>
+    public static string EncodeSha256(string str)
+    {
+        var crypt = new System.Security.Cryptography.SHA256Managed();
+        var hash = new System.Text.StringBuilder();
+        byte[] crypRes = crypt.ComputeHash(System.Text.Encoding.UTF8.GetBytes(str));
+        foreach (var bit in crypRes)
+        {
+            hash.Append(bit.ToString("x2"));
+        }
+        return hash.ToString();
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TabSelectHandler : MonoBehaviour
+{
+    void Start()
+    {
+        GetComponent<Toggle>().onValueChanged.AddListener(ef);
+    }
+
+    void ef(bool sel) => OnTabPressed(sel);
+
+    public void OnTabPressed(bool sel)
+    {
+        GetComponent<Animator>().SetBool("Tab", sel);
+    }
+}
