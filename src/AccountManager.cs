@@ -344,7 +344,7 @@ public class AccountManager : MonoBehaviour
             else
             {
                 AccountManager.settings.identity = JsonUtility.FromJson<Identity>(File.ReadAllText(AccountManager.FpIdentity()));
-                HttpRequest action = await WebManager.ModifyUserRequest(true, true, new(WebManager.ModifyUserRequestParameterName.username, username));
+                HttpRequest action = await WebManager.ModifyUserRequest(true, true, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.username, username));
 
                 if (!action.status.requestSuccess)
                     return new ExceptionHandledData(true);

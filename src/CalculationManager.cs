@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using System;
 using Math = System.Math;
+using Alqua;
 
 public class CalculationManager : MonoBehaviour
 {

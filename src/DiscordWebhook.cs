@@ -86,7 +86,7 @@ public class DiscordWebhook
             // send and returns exceptionOccured = true.
             if (!NetworkInterface.GetIsNetworkAvailable() || Application.internetReachability == NetworkReachability.NotReachable) throw new Exception();
 
-            WebRequest wr = WebRequest.Create("https://discord.com/api/webhooks/WEBHOOK_ID/WEBHOOK_TOKEN");
+            WebRequest wr = WebRequest.Create(QuaroLia.Server("https://discord.com/api/webhooks/WEBHOOK_ID/WEBHOOK_TOKEN"));
             wr.ContentType = "application/json";
             wr.Method = "POST";
             using (StreamWriter sw = new StreamWriter(wr.GetRequestStream()))

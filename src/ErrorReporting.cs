@@ -14,14 +14,14 @@ public class ModifyUserRequestParameter
 {
     public string name;
     public string value;
-    public ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName _name, string _value)
+    public ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName _name, string _value = null)
     {
         name = _name.ToString();
         value = _value;
         // Null or empty values become "%uninstantiated%", so an empty value gives
         // "name=%uninstantiated%" and never a bare "name=".
         if (value == null || value == "") value = "%uninstantiated%";
-        parameter = name + "=" + value;
+        parameter = name + "=" + Uri.EscapeDataString(value);
     }
     public string parameter { get; private set; }
 }

@@ -14,14 +14,14 @@ public class ExceptionData
     public string exceptionMessage = "No Message provided";
     public string exceptionStackTrace = "No Stacktrace provided";
 
-    public ExceptionData(string title = null, string message = null, Exception e = null)
+    public ExceptionData(string infoTitle = null, string infoMessage = null, Exception exception = null)
     {
-        if (title != null) infoTitle = title;
-        if (message != null) infoMessage = message;
-        if (e != null)
+        if (infoTitle != null) this.infoTitle = infoTitle;
+        if (infoMessage != null) this.infoMessage = infoMessage;
+        if (exception != null)
         {
-            exceptionMessage = e.Message;
-            exceptionStackTrace = e.StackTrace;
+            exceptionMessage = exception.Message;
+            exceptionStackTrace = exception.StackTrace;
         }
     }
 

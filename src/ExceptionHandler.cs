@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using System.IO;
 using System.Net.NetworkInformation;
+using Debug = UnityEngine.Debug;
 
 public class ExceptionHandler : MonoBehaviour
 {

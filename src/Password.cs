@@ -1,7 +1,7 @@
 public class Password
 {
-    public static readonly string UrlVertretungsplan = "https://schoolapp.example/assets/passwords/vertretungsplan.txt";
-    public static readonly string UrlSchoolCalendar = "https://schoolapp.example/assets/passwords/schoolcalendar.txt";
+    public static readonly string UrlVertretungsplan = QuaroLia.Server("https://schoolapp.example/assets/passwords/vertretungsplan.txt");
+    public static readonly string UrlSchoolCalendar = QuaroLia.Server("https://schoolapp.example/assets/passwords/schoolcalendar.txt");
 
     /// <summary>
     /// Returns the SHA-256 of the UTF-8 bytes as lowercase hex, where 32 bytes give 64 characters.

@@ -6,8 +6,20 @@ public class QuaroLia
 {
     public static readonly string invitationLink = "https://discord.gg/exampleinvite";
     public static readonly string ServerLink = "discord://discord.com/channels/100000000000000000";
-    public static readonly string websiteUrl = "https://team.example/";
-    public static readonly string githubUrl = "https://github.com/example-team/";
+    public static readonly string websiteUrl = Server("https://team.example/");
+    public static readonly string githubUrl = Server("https://github.com/example-team/");
+
+    /// <summary>
+    /// Where the setting SCHOOLAPP_SERVER is set (for example http://127.0.0.1:5080/), the address
+    /// keeps its path and takes the setting's scheme, host and port; elsewhere it stays as it is.
+    /// </summary>
+    public static string Server(string url)
+    {
+        string setting = System.Environment.GetEnvironmentVariable("SCHOOLAPP_SERVER");
+        if (string.IsNullOrEmpty(setting)) return url;
+        System.Uri server = new System.Uri(setting);
+        return new System.UriBuilder(url) { Scheme = server.Scheme, Host = server.Host, Port = server.Port }.ToString();
+    }
 
     public static void OpenQuaroLia() => Process.Start(ServerLink);
     public static void OpenInvitation() => Process.Start(invitationLink);

@@ -189,7 +189,7 @@ public class SettingsManager : MonoBehaviour
         try
         {
             System.Net.NetworkInformation.Ping pinger = new System.Net.NetworkInformation.Ping();
-            PingReply reply = await pinger.SendPingAsync("schoolapp-server.example");
+            PingReply reply = await pinger.SendPingAsync(new Uri(QuaroLia.Server("https://schoolapp-server.example/")).Host);
             pingInfo = (reply.Status == IPStatus.Success) ? reply.RoundtripTime.ToString() + "ms" : "not established";
             if (reply.Status == IPStatus.Success)
             {
@@ -280,7 +280,7 @@ public class SettingsManager : MonoBehaviour
         AccountManager.settings.userdata.username = username;
         AccountManager.Settings.Save(AccountManager.Settings.Type.userdata);
 
-        var resp = await WebManager.ModifyUserRequest(async: true, logOut: true, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.username, username));
+        var resp = await WebManager.ModifyUserRequest(visible: true, showException: true, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.username, username));
     }
 
     public static List<char> illegalCharacters
@@ -433,7 +433,7 @@ public class SettingsManager : MonoBehaviour
         AccountManager.Settings.Save(AccountManager.Settings.Type.userdata);
         SetMainMenuButtons();
 
-        await WebManager.ModifyUserRequest(async: true, logOut: true, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.permission, ((int)tempSelectedPermissions).ToString()));
+        await WebManager.ModifyUserRequest(visible: true, showException: true, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.permission, ((int)tempSelectedPermissions).ToString()));
     }
 
     public void SaveAutostart(bool autostart)

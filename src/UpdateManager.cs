@@ -12,7 +12,7 @@ class UpdateManager
 {
     public static async Task<(Version.Difference, Version.Elements, Version)> UpdateAvailable()
     {
-        var response = await new HttpRequest("https://downloads.example/SchoolApp/Data/version.txt", false, true).GetStringAsync();
+        var response = await new HttpRequest(QuaroLia.Server("https://downloads.example/SchoolApp/Data/version.txt"), false, true).GetStringAsync();
         if (!response.status.requestSuccess) return (Version.Difference.none, Version.Elements.none, new Version(Application.version));
 
         Version latestVersion = new Version(response.content.ToString());

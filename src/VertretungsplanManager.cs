@@ -106,7 +106,7 @@ public class VertretungsplanManager : MonoBehaviour
 
         // The two-letter day code selects the file name, so the enum names and the mapped values
         // must keep this prefix form.
-        string url = "https://cms.sachsen.schule/fileadmin/_special/gruppen/837/Vertretungsplan/p" + wochentagKürzel + ".xml";
+        string url = QuaroLia.Server("https://cms.sachsen.schule/fileadmin/_special/gruppen/837/Vertretungsplan/p") + wochentagKürzel + ".xml";
         string filepath = Application.dataPath + "Vertretungsplan.xml";
         #endregion
 
@@ -312,7 +312,7 @@ public class VertretungsplanManager : MonoBehaviour
         // Same weekend-to-Monday rule as when loading, so the browser opens the same file that
         // would be shown.
         if (wochentagKürzel == "Sa" || wochentagKürzel == "So") wochentagKürzel = "Mo";
-        Process.Start("https://cms.sachsen.schule/fileadmin/_special/gruppen/837/Vertretungsplan/p" + wochentagKürzel + ".xml");
+        Process.Start(QuaroLia.Server("https://cms.sachsen.schule/fileadmin/_special/gruppen/837/Vertretungsplan/p") + wochentagKürzel + ".xml");
     }
     #endregion
 

@@ -39,9 +39,8 @@ public class WebManager : MonoBehaviour
     {
         LoadingHandler.ShowScreen(true);
         AccountManager.Settings user = AccountManager.settings;
-        // Values are concatenated into the query without escaping, so a username with "&" or
-        // spaces changes the query.
-        return await new HttpRequest(QuaroLia.websiteUrl + "Request/ModifyUser.php?method=addUser&id=" + user.identity.id + "&signedup=" + user.identity.signedUp + "&" + ModifyUserRequestParameterName.lastonline + "=" + FormatDatetime() + "&" + ModifyUserRequestParameterName.username + "=" + user.userdata.username + "&" + ModifyUserRequestParameterName.permission + "=" + (int)user.userdata.permissionState + "&" + ModifyUserRequestParameterName.os + "=" + SettingsManager.GetOperatingSystem(), true, true).GetResponseAsync();
+        // The username is escaped, so a name with "&" or "#" reaches the server whole.
+        return await new HttpRequest(QuaroLia.websiteUrl + "Request/ModifyUser.php?method=addUser&id=" + user.identity.id + "&signedup=" + user.identity.signedUp + "&" + ModifyUserRequestParameterName.lastonline + "=" + FormatDatetime() + "&" + ModifyUserRequestParameterName.username + "=" + Uri.EscapeDataString(user.userdata.username) + "&" + ModifyUserRequestParameterName.permission + "=" + (int)user.userdata.permissionState + "&" + ModifyUserRequestParameterName.os + "=" + SettingsManager.GetOperatingSystem(), true, true).GetResponseAsync();
     }
     public static async Task<HttpRequest> ModifyUserRequest(bool visible, bool showException, params ModifyUserRequestParameter[] args)
     {
@@ -75,12 +74,12 @@ public class WebManager : MonoBehaviour
     public static async Task<HttpRequest> PostErrorReport(ExceptionData data)
     {
         LoadingHandler.ShowScreen(true);
-        return await new HttpRequest("https://errorreports.example/Request/ExceptionHandler.php", false, false).PostRequest(new ErrorReport(data, AccountManager.settings).ToJson());
+        return await new HttpRequest(QuaroLia.Server("https://errorreports.example/Request/ExceptionHandler.php"), false, false).PostRequest(new ErrorReport(data, AccountManager.settings).ToJson());
     }
     public static async Task<HttpRequest> PostErrorReport(HttpRequest.RequestExceptionData data)
     {
         LoadingHandler.ShowScreen(true);
-        return await new HttpRequest("https://errorreports.example/Request/ExceptionHandler.php", false, false).PostRequest(new ErrorReport(data, AccountManager.settings).ToJson());
+        return await new HttpRequest(QuaroLia.Server("https://errorreports.example/Request/ExceptionHandler.php"), false, false).PostRequest(new ErrorReport(data, AccountManager.settings).ToJson());
     }
     #endregion
 

@@ -11,7 +11,7 @@ public class Result
     public string s { get; set; }
     public object o { get; set; }
     public bool hasValue { get; set; }
-    public Result(object result)
+    public Result(object result = null)
     {
         if ( result != null )
         {

@@ -1,0 +1,10 @@
+namespace Alqua
+{
+    /// <summary>
+    /// Empty placeholder type.
+    /// </summary>
+    class CalculatorContext
+    {
+
+    }
+}
