@@ -33,10 +33,11 @@ namespace SchoolAppServer
         public int Port { get; }
         public string Url => $"http://127.0.0.1:{Port}/";
 
+        /// <summary>Serves www/ beside the program; users, reports and messages are kept in the folder given, else beside the program.</summary>
         public Server(int port, string folder = null)
         {
+            www = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "www");
             folder = folder ?? AppDomain.CurrentDomain.BaseDirectory;
-            www = Path.Combine(folder, "www");
             usersFile = Path.Combine(folder, "users.json");
             Port = port;
             listener.Prefixes.Add(Url);

@@ -1,0 +1,8 @@
+#!/usr/bin/env bash
+# Builds SchoolApp and runs its tests under Mono, installing Mono first where it is missing.
+set -e
+cd "$(dirname "$0")"
+if ! command -v mono >/dev/null; then
+  apt-get update -qq && apt-get install -y -qq mono-runtime mono-devel >/dev/null
+fi
+MONO_IOMAP=all dotnet test SchoolApp.sln

@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using SchoolAppServer;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The app as a user starts it: the stand-in server in-process, a data folder of its own, the scene built as SchoolApp.exe builds it.</summary>
+static class App
+{
+    public static Server Server { get; private set; }
+    public static string Root { get; private set; }
+
+    public static void StartServer()
+    {
+        if (Server != null) return;
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Server = new Server(port, Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "schoolapp-server-" + Guid.NewGuid().ToString("N"))).FullName);
+        Server.Start();
+        Environment.SetEnvironmentVariable("SCHOOLAPP_SERVER", Server.Url);
+    }
+
+    /// <summary>Starts the app on an empty data folder (or the given one) and runs its start.</summary>
+    public static GameObject Start(string dataPath = null)
+    {
+        StartServer();
+        Root = dataPath == null ? Path.Combine(Path.GetTempPath(), "schoolapp-" + Guid.NewGuid().ToString("N")) : Path.GetDirectoryName(Path.GetDirectoryName(dataPath));
+        Application.dataPath = dataPath ?? Path.Combine(Root, "SchoolApp", "SchoolApp_Data");
+        Directory.CreateDirectory(Application.dataPath);
+        AccountManager.settings = null;
+        AppearanceManager.selectedAppearanceMode = AccountManager.AppearanceMode.lightmode;
+        VertretungsplanManager.vertretungsplanIsLoaded = false;
+        CalculationManager.currentCalculationType = CalculationManager.CalculationTypes.None;
+        Calculator.modeRadian = false;
+        Calculator.Ans = new Result(0);
+        WebManager.client.DefaultRequestHeaders.Remove("token");
+        GameObject manager = Scene.Build();
+        Player.Settle();
+        return manager;
+    }
+
+    /// <summary>A started app with an account created through the welcome screen.</summary>
+    public static GameObject WithAccount(string name = "Tom")
+    {
+        GameObject manager = Start();
+        Do("type IF_Username " + name, "click bt_create");
+        DestroyPopups();
+        return manager;
+    }
+
+    public static void Do(params string[] commands)
+    {
+        Player.Out = TextWriter.Null;
+        foreach (string command in commands) Player.Execute(command);
+    }
+
+    public static T Script<T>() where T : Component => GameObject.Find("Manager").GetComponent<T>();
+    public static GameObject Find(string name) => Player.Find(name);
+    public static string Text(string name) => Find(name).GetComponent<TMP_Text>()?.text ?? Find(name).GetComponent<TMP_InputField>().text;
+
+    public static PopUp[] Popups() => UnityEngine.Object.FindObjectOfType<Canvas>().GetComponentsInChildren<PopUp>();
+
+    public static void DestroyPopups()
+    {
+        foreach (PopUp popUp in Popups()) UnityEngine.Object.Destroy(popUp.gameObject);
+        Player.Frame();
+    }
+}
