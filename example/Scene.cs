@@ -40,7 +40,9 @@ public static class Scene
         ["CalculationManager:Quadratische Funktionen"] = "quadrFunktionScreen", ["CalculationManager:Graph"] = "linFunktionenScreen",
         ["VertretungsplanManager"] = "vertretungsplanScreen", ["CreditsManager"] = "creditsScreen", ["txt_credits"] = "CreditsScreen",
         ["ConfirmSubScreen"] = "settingsScreen", ["ScrollScreen"] = "creditsScreen", ["CreditsScreen"] = "creditsScreen",
-        ["DatenschutzerklärungScreen"] = "creditsScreen", ["calculatorScreen"] = "mathsScreen",
+        ["DatenschutzerklärungScreen"] = "creditsScreen", ["vertretungsplanTemplates"] = "vertretungsplanScreen",
+        ["txt_vertretungsplan_subtitle"] = "vertretungsplanTemplates", ["txt_vertretungsplan_informationen"] = "vertretungsplanTemplates",
+        ["txt_vertretungsplan_keineänderungen"] = "vertretungsplanTemplates", ["calculatorScreen"] = "mathsScreen",
     };
 
     static readonly Dictionary<string, Type> arrayEnums = new Dictionary<string, Type>
@@ -167,7 +169,7 @@ public static class Scene
     {
         var main = manager.GetComponent<MainManager>();
         main.popUpScreen = PopUpPrefab("popUpScreen").gameObject;
-        main.informationPopUp = PopUpPrefab("informationPopUp");
+        main.informationPopUp = PopUpPrefab("informationPopUp", false);
         main.informationPopUp.gameObject.AddComponent<Animator>();
 
         main.descriptionScreen = new GameObject("descriptionScreen");
@@ -192,13 +194,14 @@ public static class Scene
         plan.scrollviewLayoutGroupPrefab_vertretungsplan = new GameObject("scrollviewLayoutGroupPrefab_vertretungsplan").AddComponent<VerticalLayoutGroup>();
     }
 
-    static PopUp PopUpPrefab(string name)
+    static PopUp PopUpPrefab(string name, bool window = true)
     {
         var popUp = new GameObject(name).AddComponent<PopUp>();
         GameObject g = popUp.gameObject;
         popUp.frame = Child("frame", g, typeof(Image)).GetComponent<Image>();
         popUp.txt_infoTitle = Child("txt_infoTitle", g, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
         popUp.txt_infoMessage = Child("txt_infoMessage", g, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        if (!window) return popUp;
         popUp.txt_exceptionMessage = Child("txt_exceptionMessage", g, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
         popUp.bt_actionLeft = Child("bt_actionLeft", g, typeof(Button), typeof(Image)).GetComponent<Button>();
         popUp.txt_buttonLeft = Child("txt_buttonLeft", popUp.bt_actionLeft.gameObject, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
@@ -247,6 +250,10 @@ public static class Scene
         var animations = manager.GetComponent<UiAnimationManager>();
         var pdf = manager.GetComponent<PDFManager>();
         settings.colorSelected = new Color(0, 186f / 255f, 1f);
+        settings.txt_Success.text = "Saved";
+        settings.txt_permissions_basic.text = "Basic";
+        settings.txt_permissions_school.text = "School";
+        settings.txt_permissions_class.text = "Class";
 
         // Labels that follow language and appearance, and the other appearance components
         Label("txt_title", "mainMenuScreen", "Hauptmenü", "Main menu");
@@ -361,6 +368,7 @@ public static class Scene
         Button("bt_reload", "vertretungsplanScreen", () => plan.LoadVertretungsplan(true));
         Button("bt_openInWeb", "vertretungsplanScreen", plan.OpenVertretungsplanInWeb);
         plan.txt_vertretungsplan_keineänderungen.text = "Keine Änderungen";
+        Named("vertretungsplanTemplates").SetActive(false);
 
         // Credits
         credits.txt_Credits_Replacements[0].text = "SchoolApp {version}";

@@ -208,6 +208,7 @@ public class AccountManager : MonoBehaviour
             else if (type == Type.userdata)
                 return new Settings()
                 {
+                    identity = AccountManager.settings.identity,
                     userdata = userDataAsset,
                     schoolCalendar = AccountManager.settings.schoolCalendar,
                     vertretungsplan = AccountManager.settings.vertretungsplan,
@@ -216,6 +217,7 @@ public class AccountManager : MonoBehaviour
             else if (type == Type.schoolcalendar)
                 return new Settings()
                 {
+                    identity = AccountManager.settings.identity,
                     userdata = AccountManager.settings.userdata,
                     schoolCalendar = schoolCalendarAsset,
                     vertretungsplan = AccountManager.settings.vertretungsplan,
@@ -224,6 +226,7 @@ public class AccountManager : MonoBehaviour
             else if (type == Type.vertretungsplan)
                 return new Settings()
                 {
+                    identity = AccountManager.settings.identity,
                     userdata = AccountManager.settings.userdata,
                     schoolCalendar = AccountManager.settings.schoolCalendar,
                     vertretungsplan = vertretungsplanAsset,
@@ -232,6 +235,7 @@ public class AccountManager : MonoBehaviour
             else if (type == Type.calculator)
                 return new Settings()
                 {
+                    identity = AccountManager.settings.identity,
                     userdata = AccountManager.settings.userdata,
                     schoolCalendar = AccountManager.settings.schoolCalendar,
                     vertretungsplan = AccountManager.settings.vertretungsplan,

@@ -83,7 +83,7 @@ namespace SchoolAppServer
                 status = 500;
                 reply = Encoding.UTF8.GetBytes(e.Message);
             }
-            Console.WriteLine($"[server] {request.HttpMethod} {request.Url.PathAndQuery} -> {status}");
+            Console.WriteLine($"[server] {request.HttpMethod} {Uri.UnescapeDataString(request.Url.PathAndQuery)} -> {status}");
             context.Response.StatusCode = status;
             context.Response.ContentLength64 = reply.Length;
             context.Response.OutputStream.Write(reply, 0, reply.Length);

@@ -60,7 +60,7 @@ namespace UnityEngine
 
         static void Write(string message, string stackTrace, LogType type)
         {
-            Console.Error.WriteLine($"[{type}] {message}");
+            Console.Error.WriteLine(type == LogType.Exception ? $"[{type}] {message}\n{stackTrace}" : $"[{type}] {message}");
             Application.RaiseLog(message, stackTrace, type);
         }
     }
