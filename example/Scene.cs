@@ -322,7 +322,8 @@ public static class Scene
         void Tool(string button, string screen, UnityAction setUp)
         {
             Button(button, "mainScreen", () => { setUp?.Invoke(); Named(screen).SetActive(true); Named("mainScreen").SetActive(false); });
-            Button("bt_hub", screen, () => { Named(screen).SetActive(false); Named("mainScreen").SetActive(true); });
+            if (Named(screen).transform.Cast<Transform>().All(t => t.name != "bt_hub"))
+                Button("bt_hub", screen, () => { Named(screen).SetActive(false); Named("mainScreen").SetActive(true); });
         }
         Tool("bt_open_calculator", "calculatorScreen", null);
         Tool("bt_open_unitConverter", "unitConverterScreen", calc.SetupUnitConverterScreen);

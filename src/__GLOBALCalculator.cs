@@ -262,10 +262,10 @@ public class Calculator
     public static Result Factorial(int value)
     {
         // Values of 0 or less skip the loop and give 1.
-        int res = 1;
+        long res = 1;
         for ( int i = 1; i <= value; i++ )
         {
-            // int arithmetic: 13! and above exceed int range and wrap instead of failing.
+            // long arithmetic holds every factorial up to 20!.
             res = res * i;
         }
         return new Result(res);

@@ -55,8 +55,9 @@ namespace Alqua
                 if (a.hasValue && d.hasValue && e.hasValue && !c.hasValue)
                     c = new Result(a.d * Calculator.Sq(d.f).d + e.d);
 
+                // From b = -2·a·d: d = -b/(2·a); e.g. a = 1, b = -6 gives d = 3.
                 if (a.hasValue && b.hasValue && !d.hasValue)
-                    d = new Result((b.d / (2 * a.d)));
+                    d = new Result(-b.d / (2 * a.d));
 
                 // Uses c even when c has no value.
                 if (a.hasValue && d.hasValue && !e.hasValue)
@@ -76,13 +77,12 @@ namespace Alqua
                     xo2 = new Result(-Calculator.Sqrt(-e.f / a.f).d + d.d);
                 }
 
-                // Dictionary.Add throws if the key already exists, which the second pass can
-                // cause.
+                // Set by key, so the second pass replaces the entry of the first.
                 if (e.hasValue && d.hasValue && a.d > 0)
-                    Extrempunkt.Add(Extrema.Tiefpunkt, new Punkt(new Result(-d.d), e));
+                    Extrempunkt[Extrema.Tiefpunkt] = new Punkt(new Result(-d.d), e);
 
                 if (e.hasValue && d.hasValue && a.d < 0)
-                    Extrempunkt.Add(Extrema.Hochpunkt, new Punkt(new Result(-d.d), e));
+                    Extrempunkt[Extrema.Hochpunkt] = new Punkt(new Result(-d.d), e);
             }
 
             // With a missing or zero a, it defaults to 1 and the whole calculation runs again.

@@ -320,12 +320,15 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The newest active object of that name; "a/b" is b below a.</summary>
+        /// <summary>The newest active object of that name; "a/b" is b below a; "name[2]" the third of that name, in scene order.</summary>
         public static GameObject Find(string path)
         {
             string[] names = path.Split('/');
-            return SceneObjects(false).Where(g => g.name == names.Last() && Below(g.transform.parent, names, names.Length - 2))
-                .OrderBy(g => g.serial).LastOrDefault();
+            int index = -1;
+            var indexed = System.Text.RegularExpressions.Regex.Match(names.Last(), @"^(.+)\[(\d+)\]$");
+            if (indexed.Success) { names[names.Length - 1] = indexed.Groups[1].Value; index = int.Parse(indexed.Groups[2].Value); }
+            var found = SceneObjects(false).Where(g => g.name == names.Last() && Below(g.transform.parent, names, names.Length - 2)).ToList();
+            return index >= 0 ? found.ElementAtOrDefault(index) : found.OrderBy(g => g.serial).LastOrDefault();
         }
 
         static bool Below(Transform t, string[] names, int index)
