@@ -15,7 +15,9 @@ install=${SCHOOLAPP_INSTALL:-$HOME/.schoolapp/SchoolApp}
 server=${SCHOOLAPP_SERVER_DIR:-$HOME/.schoolapp/server}
 mkdir -p "$install" "$server"
 cp -r example/bin/Debug/net48/. "$install/"
-cp -r stubs/Server/bin/Debug/net48/. "$server/"
+# The server's www/ is copied once, so a version published there (www/SchoolApp/Data/version.txt) stays.
+find stubs/Server/bin/Debug/net48 -maxdepth 1 -type f -exec cp {} "$server/" \;
+cp -rn stubs/Server/bin/Debug/net48/www "$server/"
 
 mono "$server/SchoolAppServer.exe" "$port" >&2 &
 server_pid=$!
