@@ -29,13 +29,19 @@ static class App
         Environment.SetEnvironmentVariable("SCHOOLAPP_SERVER", Server.Url);
     }
 
-    /// <summary>Starts the app on an empty data folder (or the given one) and runs its start.</summary>
-    public static GameObject Start(string dataPath = null)
+    /// <summary>Starts the app on an empty data folder of its own and runs its start.</summary>
+    public static GameObject Start()
+    {
+        Root = Path.Combine(Path.GetTempPath(), "schoolapp-" + Guid.NewGuid().ToString("N"));
+        Application.dataPath = Path.Combine(Root, "SchoolApp", "SchoolApp_Data");
+        Directory.CreateDirectory(Application.dataPath);
+        return Restart();
+    }
+
+    /// <summary>Starts the app again on the data folder it has.</summary>
+    public static GameObject Restart()
     {
         StartServer();
-        Root = dataPath == null ? Path.Combine(Path.GetTempPath(), "schoolapp-" + Guid.NewGuid().ToString("N")) : Path.GetDirectoryName(Path.GetDirectoryName(dataPath));
-        Application.dataPath = dataPath ?? Path.Combine(Root, "SchoolApp", "SchoolApp_Data");
-        Directory.CreateDirectory(Application.dataPath);
         AccountManager.settings = null;
         AppearanceManager.selectedAppearanceMode = AccountManager.AppearanceMode.lightmode;
         VertretungsplanManager.vertretungsplanIsLoaded = false;
@@ -56,6 +62,17 @@ static class App
         DestroyPopups();
         return manager;
     }
+
+    /// <summary>Runs frames until the task is done, as the player does.</summary>
+    public static T Await<T>(System.Threading.Tasks.Task<T> task)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(30); !task.IsCompleted && DateTime.Now < end;) Player.Frame();
+        return task.Result;
+    }
+
+    public static string Setting(string file) => File.ReadAllText(Path.Combine(AccountManager.FpSettings(), file + ".json"));
+
+    public static RequestedUserData ServerUser() => Await(WebManager.GetUserRequest()).json;
 
     public static void Do(params string[] commands)
     {

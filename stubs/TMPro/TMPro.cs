@@ -61,7 +61,6 @@ namespace TMPro
             ActivateInputField();
             caret = (typed ?? "").Length;
             text = typed;
-            caretPosition = current.Length;
             onEndEdit.Invoke(current);
         }
     }
