@@ -99,14 +99,10 @@ public class PopUpData
 {
     public struct Type
     {
-        /// <summary>
-        /// Color takes components from 0 to 1, so values such as 255 or 186 go far beyond the usual
-        /// range.
-        /// </summary>
-        public static Color red = new Color(255, 0, 0);
-        public static Color blue = new Color(0, 186, 255);
-        public static Color yellow = new Color(255, 50, 0);
-        public static Color green = new Color(0, 212, 0);
+        public static Color red = new Color(1f, 0, 0);
+        public static Color blue = new Color(0, 186f / 255f, 1f);
+        public static Color yellow = new Color(1f, 50f / 255f, 0);
+        public static Color green = new Color(0, 212f / 255f, 0);
         public static Color black = new Color(0, 0, 0);
     }
 
