@@ -104,11 +104,12 @@ public class UpdateTests
         {
             App.WithAccount();
             string old = Path.GetDirectoryName(Application.dataPath);
+            Directory.CreateDirectory(Path.Combine(App.Root, "SchoolApp-1.0.0.1"));
             Publish("1.0.0.1");
             App.Restart();
             App.Do("click bt_actionLeft");
 
-            string installed = Path.Combine(App.Root, "SchoolApp-1.0.0.1");
+            string installed = Path.Combine(App.Root, "SchoolApp-1.0.0.1 (2)");
             Assert.Equal(old, File.ReadAllText(Path.Combine(installed, "new.txt")));
             Assert.True(File.Exists(Path.Combine(installed, "SchoolApp_Data", "Settings", "userdata.json")));
             Assert.True(File.Exists(Path.Combine(installed, "SchoolApp_Data", "readme.txt")));
@@ -116,7 +117,6 @@ public class UpdateTests
             Assert.Contains("TargetPath=" + Path.Combine(installed, "SchoolApp.exe"), File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "SchoolApp.lnk")));
             Assert.Equal(new[] { "Quit", "Start" }, new[] { App.Popups().Last().txt_buttonLeft.text, App.Popups().Last().txt_buttonRight.text });
 
-            Directory.CreateDirectory(Path.Combine(App.Root, "SchoolApp-1.0.0.1 (2)"));
             Application.dataPath = Path.Combine(installed, "SchoolApp_Data");
             App.Restart();
             Assert.False(Directory.Exists(old));
