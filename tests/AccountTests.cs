@@ -22,6 +22,7 @@ public class AccountTests
         Assert.Equal("Tom", App.ServerUser().username);
         Assert.Contains(App.Server.WebhookMessages, m => m.Contains("Account has been created") && m.Contains(AccountManager.settings.identity.id));
         Assert.True(File.Exists(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop), "SchoolApp.lnk")));
+        Assert.Equal(2, App.Popups().Count(p => p.txt_infoTitle.text == "Hey, there are some news for you!"));
     }
 
     [Fact]
@@ -49,6 +50,7 @@ public class AccountTests
         Assert.Equal("Server name", App.Script<SettingsManager>().txt_username.text);
         Assert.True(App.Script<SettingsManager>().bt_vertretungsplan.enabled);
         Assert.True(App.Find("informationPopUp(Clone)"));
+        Assert.DoesNotContain(App.Popups(), p => p.txt_infoTitle.text == "Hey, there are some news for you!");
     }
 
     [Fact]

@@ -126,7 +126,7 @@ public class ScreenTests
         Assert.Null(App.Find("descriptionScreen(Clone)"));
 
         App.Do("click bt_settings", "click toggles_language_deutsch", "click bt_back", "hover bt_oberstufenBerater", "hover bt_oberstufenBerater");
-        Assert.Equal(1, UnityEngine.Object.FindObjectOfType<Canvas>().GetComponentsInChildren<GameobjectDescriptionDestroyHandler>().Length);
+        Assert.Single(UnityEngine.Object.FindObjectOfType<Canvas>().GetComponentsInChildren<GameobjectDescriptionDestroyHandler>());
         Assert.Equal("Bald verfügbar", App.Text("txt_description"));
         App.Do("click descriptionScreen(Clone)");
         Assert.Null(App.Find("descriptionScreen(Clone)"));
