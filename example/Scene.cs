@@ -30,7 +30,7 @@ public static class Scene
     /// <summary>Where a field's object lives, by script and inspector header; a field's own name wins.</summary>
     static readonly Dictionary<string, string> parents = new Dictionary<string, string>
     {
-        ["MainManager"] = "Canvas", ["MainManager:SchoolCalendarScreens"] = "schoolcalendarScreen", ["MainManager:ErrorScreen"] = "errorScreen",
+        ["MainManager"] = "canvas", ["MainManager:SchoolCalendarScreens"] = "schoolcalendarScreen", ["MainManager:ErrorScreen"] = "errorScreen",
         ["MainManager:CreditScreen"] = "creditsScreen", ["MainManager:Buttons"] = "mainMenuScreen", ["MainManager:Toogle"] = "settingsScreen",
         ["MainManager:Slider"] = "settingsScreen", ["txt_datetime"] = "datetimeSubScreenScreen", ["txt_updateState"] = "autoUpdateScreen",
         ["AccountManager"] = "settingsScreen", ["welcomeScreenTitleAnimator"] = "welcomeScreen", ["AccountManager.IF_Username"] = "welcomeScreen",
@@ -63,7 +63,7 @@ public static class Scene
         owners = new Dictionary<string, Type>();
         var eventSystem = Register("eventSystem", new GameObject("EventSystem")).AddComponent<EventSystem>().gameObject;
         manager = new GameObject("Manager");
-        var canvas = Register("Canvas", Register("canvas", new GameObject("Canvas")));
+        var canvas = Register("canvas", new GameObject("Canvas"));
         canvas.AddComponent<Canvas>();
         canvas.AddComponent<CanvasScaler>();
         Register("mathsScreen", Child("mathsScreen", canvas)).SetActive(false);
@@ -86,7 +86,6 @@ public static class Scene
     }
 
     static T Get<T>(string name) where T : Component => objects[name].GetComponent<T>();
-    static T Field<T>(object script, string field) => (T)script.GetType().GetField(field).GetValue(script);
 
     /// <summary>Every public Unity-typed field gets an object: one per name, child of the screen it belongs to.</summary>
     static void Fill(Component script)
@@ -134,8 +133,8 @@ public static class Scene
     static string Parent(string script, string header, string name, Type fieldType = null)
     {
         if (parents.TryGetValue(script + "." + name, out string p) || parents.TryGetValue(name, out p)) return p;
-        if (fieldType == typeof(GameObject) && name.EndsWith("Screen") || name == "exitButton") return name.StartsWith("calendar_") ? "schoolcalendarScreen" : script == "CalculationManager" ? "mathsScreen" : "Canvas";
-        return parents.TryGetValue(script + ":" + header, out p) || parents.TryGetValue(script, out p) ? p : "Canvas";
+        if (fieldType == typeof(GameObject) && name.EndsWith("Screen") || name == "exitButton") return name.StartsWith("calendar_") ? "schoolcalendarScreen" : script == "CalculationManager" ? "mathsScreen" : "canvas";
+        return parents.TryGetValue(script + ":" + header, out p) || parents.TryGetValue(script, out p) ? p : "canvas";
     }
 
     static bool IsPrefab(string name) => new[] { "popUpScreen", "descriptionScreen", "informationPopUp", "calculationInputPrefab", "toggleGroupPrefab_Dreieck_Hypothenuse", "field_Änderungen", "scrollviewLayoutGroupPrefab_vertretungsplan" }.Contains(name);
@@ -145,7 +144,7 @@ public static class Scene
     {
         if (objects.TryGetValue(name, out GameObject g)) return g;
         string parent = Parent("", null, name, typeof(GameObject));
-        return Register(name, Child(name, parent == "Canvas" ? objects["canvas"] : Named(parent)));
+        return Register(name, Child(name, Named(parent)));
     }
 
     static Array Array(FieldInfo field, GameObject group)
@@ -265,7 +264,7 @@ public static class Scene
         settings.IF_Klasse.gameObject.AddComponent<Appearance_InputField>();
         settings.slider_Zoom.gameObject.AddComponent<Appearance_Slider>();
         calc.drop_Einheiten_Kategorien.gameObject.AddComponent<Appearance_Dropdown>();
-        foreach (string field in new[] { "txt_Id", "txt_SignedUp", "txt_Version", "txt_Connection", "txt_OS" }) Field<TMP_InputField>(settings, field).readOnly = true;
+        foreach (TMP_InputField field in new[] { settings.txt_Id, settings.txt_SignedUp, settings.txt_Version, settings.txt_Connection, settings.txt_OS }) field.readOnly = true;
 
         // Main menu
         Navigation("bt_calculator", "mainMenuScreen", "mathsScreen");
@@ -274,7 +273,7 @@ public static class Scene
         Navigation("bt_settings", "mainMenuScreen", "settingsScreen", settings.SetUpSettingsScreen).gameObject.AddComponent<Appearance_Button>();
         Navigation("bt_credits", "mainMenuScreen", "creditsScreen");
         Navigation("bt_oberstufenBerater", "mainMenuScreen", "oberstufenBeraterScreen").tag = "AvailableSoon";
-        Button("exitButton", "Canvas", main.Quit);
+        Button("exitButton", "canvas", main.Quit);
 
         // Welcome screen
         Button("bt_create", "welcomeScreen", account.CreateAccount, "Create");
@@ -287,9 +286,10 @@ public static class Scene
         settings.IF_Username.onEndEdit.AddListener(settings.SaveUsername);
         settings.IF_Klasse.onValueChanged.AddListener(settings.SetKlasse);
         settings.IF_Klasse.onEndEdit.AddListener(settings.SaveKlasse);
-        for (int i = 0; i < settings.toggles_permission.Length; i++) { int n = i; settings.toggles_permission[i].onValueChanged.AddListener(_ => settings.SetPermissionsState(n)); }
-        for (int i = 0; i < settings.toggles_appearance.Length; i++) { int n = i; settings.toggles_appearance[i].onValueChanged.AddListener(_ => settings.SetAppearanceMode(n)); }
-        for (int i = 0; i < settings.toggles_language.Length; i++) { int n = i; settings.toggles_language[i].onValueChanged.AddListener(_ => settings.SetLanguage(n)); }
+        void EachToggle(Toggle[] toggles, UnityAction<int> call) { for (int i = 0; i < toggles.Length; i++) { int n = i; toggles[i].onValueChanged.AddListener(_ => call(n)); } }
+        EachToggle(settings.toggles_permission, settings.SetPermissionsState);
+        EachToggle(settings.toggles_appearance, settings.SetAppearanceMode);
+        EachToggle(settings.toggles_language, settings.SetLanguage);
         Button("bt_savePermissions", "settingsScreen", settings.SavePermissionsState);
         var autostartAnimator = main.toggle_autostart.gameObject.AddComponent<Animator>();
         var fullScreenAnimator = main.toggle_fullScreen.gameObject.AddComponent<Animator>();

@@ -115,7 +115,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -183,7 +182,6 @@ namespace UnityEngine
         public Vector3 position;
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
-        public int childCount => children.Count;
 
         public void SetParent(Transform newParent)
         {
@@ -215,11 +213,7 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
     }
 
-    public sealed class Coroutine
-    {
-        internal IEnumerator routine;
-        internal MonoBehaviour owner;
-    }
+    public sealed class Coroutine { }
 
     public static class Resources
     {

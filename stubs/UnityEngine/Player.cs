@@ -167,7 +167,7 @@ namespace UnityEngine
         {
             var r = new Routine { owner = owner, routine = routine };
             if (Step(r)) routines.Add(r);
-            return new Coroutine { owner = owner, routine = routine };
+            return new Coroutine();
         }
 
         static bool Step(Routine r)

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
         public void RemoveAllListeners() => listeners.Clear();
-        public int listenerCount => listeners.Count;
     }
 
     public class UnityEvent : UnityEventBase
