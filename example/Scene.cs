@@ -339,7 +339,7 @@ public static class Scene
         var inputAnimator = calc.IF_CalculatorInput.gameObject.AddComponent<Animator>();
         calc.IF_CalculatorInput.gameObject.AddComponent<Button>().onClick.AddListener(() => calc.PlayCalculatorIFAnimation(inputAnimator));
         foreach (string key in "0 1 2 3 4 5 6 7 8 9 + - * / ( ) . ; pi sqrt pow log round rand ans backspace".Split(' '))
-            Button("key_" + key, "calculatorScreen", () => calc.InsertExpression(key), key);
+            Button("key_" + key, "calculatorScreen", () => calc.InsertExpression("sqrt pow log round".Split(' ').Contains(key) ? key + "(" : key), key);
         Button("bt_equals", "calculatorScreen", calc.Calculator_OnEquals, "=");
         Button("bt_mode", "calculatorScreen", calc.SetCalculatorMode, "DEG");
         Button("bt_left", "calculatorScreen", () => calc.CalculatorInputMove(true), "<");

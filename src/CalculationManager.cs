@@ -264,41 +264,41 @@ public class CalculationManager : MonoBehaviour
                 }
                 // Typing a function name appends a bracket template. With insertVariables on,
                 // "pow" becomes "pow(x;n)" and the caret is set three characters from the end,
-                // which puts it right after "pow(x".
+                // which puts it right after "pow(x". With "()" it stands between the brackets.
                 if (str.EndsWith("pow"))
                 {
                     insertVariables = AccountManager.settings.calculator.insertVariables ? "(x;n)" : "()";
 
                     IF_CalculatorInput.text += insertVariables;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - 3;
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : 3);
                 }
                 else if (str.EndsWith("log"))
                 {
                     insertVariables = AccountManager.settings.calculator.insertVariables ? "(base;value)" : "()";
 
                     IF_CalculatorInput.text += insertVariables;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - 3;
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : 3);
                 }
                 else if (StringEndsWith(str, "rand", "random", "rnd", "rndm"))
                 {
                     insertVariables = AccountManager.settings.calculator.insertVariables ? "(min;max)" : "()";
 
                     IF_CalculatorInput.text += insertVariables;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - 3;
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : 3);
                 }
                 else if (StringEndsWith(str, "round", "≈"))
                 {
                     insertVariables = AccountManager.settings.calculator.insertVariables ? "(x;decimals)" : "()";
 
                     IF_CalculatorInput.text += insertVariables;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - 3;
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : 3);
                 }
                 else if (StringEndsWith(str, "sin", "cos", "tan", "sqrt", "rt", "wurzel", "squareroot", "root", "√", "sq", "square", "quad", "quadtrat", "^"))
                 {
                     insertVariables = AccountManager.settings.calculator.insertVariables ? "(x)" : "()";
 
                     IF_CalculatorInput.text += insertVariables;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length;
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : 0);
                 }
                 else if (str.EndsWith("("))
                     IF_CalculatorInput.text += ")";
@@ -382,10 +382,9 @@ public class CalculationManager : MonoBehaviour
             // At caret position 0 there is nothing before the caret to delete.
             if (IF_CalculatorInput.caretPosition == 0)
                 return;
-            IF_CalculatorInput.text = IF_CalculatorInput.text.Remove(IF_CalculatorInput.caretPosition - 1, 1);
-
-            if (IF_CalculatorInput.caretPosition < IF_CalculatorInput.text.Length)
-                IF_CalculatorInput.caretPosition = IF_CalculatorInput.caretPosition - 2;
+            int caret = IF_CalculatorInput.caretPosition;
+            IF_CalculatorInput.text = IF_CalculatorInput.text.Remove(caret - 1, 1);
+            IF_CalculatorInput.caretPosition = caret - 1;
         }
         else
         {

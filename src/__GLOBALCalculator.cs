@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using NCalc;
 using UnityEngine;
 
@@ -44,7 +45,7 @@ public class Calculator
         // A null term yields a zero result instead of throwing.
         if ( term == null ) return new Result(0);
         // normalize the string (any to lower form, set multiplication fe)
-        term = term.ToLower().Replace("pi", Mathf.PI.ToString()).Replace("e", Math.E.ToString()).Replace("ans", Ans.s).Replace("π", Mathf.PI.ToString()).Replace(")(", ")*(");  // Number replacements
+        term = Regex.Replace(term.ToLower().Replace("pi", Mathf.PI.ToString()), "(?<![a-z])e(?![a-z])", Math.E.ToString()).Replace("ans", Ans.s).Replace("π", Mathf.PI.ToString()).Replace(")(", ")*(");  // Number replacements
         // Comma input becomes a dot so that a typed decimal comma is read as a decimal point; a
         // real argument separator must be typed as ";".
         term = ToPoint(term);

@@ -6,26 +6,6 @@ using Xunit;
 
 public class CalculatorTests
 {
-    [Fact]
-    public void TermsAreEvaluated()
-    {
-        Calculator.Ans = new Result(7);
-        Assert.Equal(9, Calculator.Calculate("sqrt(16)+pow(5;1)").d);
-        Assert.Equal(14, Calculator.Calculate("ans*2").d);
-        Assert.Equal(6, Calculator.Calculate("2(3)").d);
-        Assert.Equal(2.5, Calculator.Calculate("2,5").d, 6);
-        Assert.Equal(6227020800, Calculator.Calculate("fac(13)").d);
-        Assert.False(CalculationManager.errorInIF);
-    }
-
-    [Fact]
-    public void BrokenTermSetsTheErrorAndGivesZero()
-    {
-        CalculationManager.errorInIF = false;
-        Assert.Equal(0, Calculator.Calculate("2++*").d);
-        Assert.True(CalculationManager.errorInIF);
-    }
-
     static CalculationManager OpenCalculator()
     {
         App.WithAccount();
@@ -39,6 +19,10 @@ public class CalculatorTests
         var calc = OpenCalculator();
         App.Do("type IF_CalculatorInput 2(3)+sqrt(16)");
         Assert.Equal("10", App.Text("txt_CalculatorResult"));
+        App.Do("type IF_CalculatorInput", "type IF_CalculatorInput wurzel(16)+square(3)+absolute(-3)+perm(5;2)+fac(13)/1000000000");
+        Assert.Equal("42.22702", App.Text("txt_CalculatorResult"));
+        App.Do("type IF_CalculatorInput", "type IF_CalculatorInput 2*e+2,5");
+        Assert.Equal("7.936563", App.Text("txt_CalculatorResult"));
 
         App.Do("type IF_CalculatorInput 2*3", "click bt_equals", "type IF_CalculatorInput ans*2");
         Assert.Equal("12", App.Text("txt_CalculatorResult"));
@@ -57,6 +41,7 @@ public class CalculatorTests
         App.Do("type IF_CalculatorInput 2*3", "type IF_CalculatorInput 2++*");
         Assert.Equal("6", calc.txt_CalculatorResult.text);
         Assert.Equal(Color.red, calc.txt_CalculatorResult.color);
+        Assert.True(CalculationManager.errorInIF);
         App.Do("type IF_CalculatorInput 2*4");
         Assert.Equal(Color.black, calc.txt_CalculatorResult.color);
     }
@@ -67,8 +52,14 @@ public class CalculatorTests
         var calc = OpenCalculator();
         App.Do("type IF_CalculatorInput", "type IF_CalculatorInput 1+(");
         Assert.Equal("1+()", calc.IF_CalculatorInput.text);
-        App.Do("type IF_CalculatorInput", "type IF_CalculatorInput pow");
-        Assert.Equal("pow()", calc.IF_CalculatorInput.text);
+        App.Do("type IF_CalculatorInput", "type IF_CalculatorInput pow", "click key_2", "click key_;", "click key_3");
+        Assert.Equal("pow(2;3)", calc.IF_CalculatorInput.text);
+        App.Do("click bt_equals");
+        Assert.Equal("8", calc.IF_CalculatorInput.text);
+        App.Do("type IF_CalculatorInput", "type IF_CalculatorInput sqrt", "click key_9");
+        Assert.Equal("sqrt(9)", calc.IF_CalculatorInput.text);
+        App.Do("type IF_CalculatorInput", "click key_sqrt", "click key_1", "click key_6");
+        Assert.Equal("sqrt(16)", calc.IF_CalculatorInput.text);
 
         App.Do("click bt_hub", "click bt_back", "click bt_settings", "set toggle_insertVariables on", "click bt_back", "click bt_calculator", "click bt_open_calculator");
         App.Do("type IF_CalculatorInput", "type IF_CalculatorInput pow");
@@ -81,12 +72,12 @@ public class CalculatorTests
     public void BackspaceAndCaretMoves()
     {
         var calc = OpenCalculator();
-        App.Do("type IF_CalculatorInput 123", "click bt_left", "click key_backspace");
-        Assert.Equal("13", calc.IF_CalculatorInput.text);
-        App.Do("click bt_left", "click bt_left", "click key_backspace", "click key_5");
-        Assert.Equal("513", calc.IF_CalculatorInput.text);
+        App.Do("type IF_CalculatorInput 12345", "click bt_left", "click bt_left", "click key_backspace", "click key_9");
+        Assert.Equal("12945", calc.IF_CalculatorInput.text);
+        App.Do("click bt_left", "click bt_left", "click bt_left", "click bt_left", "click key_backspace", "click key_5");
+        Assert.Equal("512945", calc.IF_CalculatorInput.text);
         App.Do("click bt_right", "click key_pi");
-        Assert.Equal("51pi3", calc.IF_CalculatorInput.text);
+        Assert.Equal("51pi2945", calc.IF_CalculatorInput.text);
     }
 
     [Fact]
