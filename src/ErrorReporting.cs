@@ -45,8 +45,8 @@ public class ErrorReport
         infomessage = e.infoMessage;
         exceptionmessage = e.exceptionMessage;
         exceptionstacktrace = e.exceptionStackTrace;
-        username = user.userdata.username;
-        id = user.identity.id;
+        username = user?.userdata?.username ?? username;
+        id = user?.identity?.id ?? id;
         // Colons become underscores and the rest of the format follows the current culture, so
         // "12:30:05" becomes "12_30_05".
         date = DateTime.Now.ToString().Replace(':', '_');
@@ -57,8 +57,8 @@ public class ErrorReport
         infomessage = e.errortitle;
         exceptionmessage = e.errormessage;
         exceptionstacktrace = $"{e.file}: {e.function} l.{e.line}";
-        username = user.userdata.username;
-        id = user.identity.id;
+        username = user?.userdata?.username ?? username;
+        id = user?.identity?.id ?? id;
         date = DateTime.Now.ToString().Replace(':', '_');
     }
 

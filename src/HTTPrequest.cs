@@ -238,7 +238,6 @@ public class HttpRequest
         {
             if (showExceptionScreen) ExceptionHandler.ShowPopUp(new PopUpData(LanguageManager.SetText("WebRequest fehlgeschalgen", "WebRequest failed"), LanguageManager.SetText("Der Server konnte nicht erreicht werden. Überprüfe deine Internetverbindung und versuche es erneut.", "The server could not be reached. Check your connection to the internet and try again."), PopUpData.Type.red, ""));
 
-            await WebManager.PostErrorReport(new ExceptionData(infoTitle: "WebReuest error", infoMessage: $"PostRequest()" + $"Url: {httpUrl}", exception: e));
             return new HttpRequest(false);
         }
         finally

@@ -90,7 +90,7 @@ public class WebManager : MonoBehaviour
         if (!ExceptionHandler.InternetAvailability(null, null)) return (new HttpRequest(false), "");
 
         HttpRequest response = await new HttpRequest(url, true, true).GetStringAsync();
-        return (response, response.content.ToString());
+        return (response, response.status.requestSuccess ? response.content.ToString() : "");
     }
 
     public static async Task<HttpRequest> HandleNews()

@@ -26,6 +26,24 @@ public class AccountTests
     }
 
     [Fact]
+    public void WithoutTheServerTheFirstRunShowsWelcomeAndSettles()
+    {
+        App.StartServer();
+        System.Environment.SetEnvironmentVariable("SCHOOLAPP_SERVER", "http://127.0.0.1:9/");
+        try
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            App.Start();
+            Assert.True(App.Find("welcomeScreen"));
+            App.Do("type IF_Username Tom", "click bt_create");
+            Assert.True(watch.Elapsed.TotalSeconds < 10);
+            Assert.Contains(App.Popups(), p => p.txt_infoTitle.text == "Account could not be created");
+            Assert.False(AccountManager.Settings.Exist());
+        }
+        finally { System.Environment.SetEnvironmentVariable("SCHOOLAPP_SERVER", App.Server.Url); }
+    }
+
+    [Fact]
     public void EmptyOrIllegalNamesAreRefused()
     {
         App.Start();
