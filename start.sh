@@ -18,6 +18,8 @@ cp -r example/bin/Debug/net48/. "$install/"
 # The server's www/ is copied once, so a version published there (www/SchoolApp/Data/version.txt) stays.
 find stubs/Server/bin/Debug/net48 -maxdepth 1 -type f -exec cp {} "$server/" \;
 cp -rn stubs/Server/bin/Debug/net48/www "$server/"
+# The update archive serves the app this checkout builds, beside its readme.
+cp -r example/bin/Debug/net48/. "$server/www/update/SchoolApp-Data/"
 
 mono "$server/SchoolAppServer.exe" "$port" >&2 &
 server_pid=$!

@@ -264,6 +264,8 @@ public static class Scene
         settings.IF_Klasse.gameObject.AddComponent<Appearance_InputField>();
         settings.slider_Zoom.gameObject.AddComponent<Appearance_Slider>();
         calc.drop_Einheiten_Kategorien.gameObject.AddComponent<Appearance_Dropdown>();
+        Child("scrollbar_vertretungsplan", plan.ScrollView_Vertretungsplan.gameObject, typeof(Appearance_Scrollbar));
+        Child("scrollbar_credits", Named("ScrollScreen"), typeof(Appearance_Scrollbar));
         foreach (TMP_InputField field in new[] { settings.txt_Id, settings.txt_SignedUp, settings.txt_Version, settings.txt_Connection, settings.txt_OS }) field.readOnly = true;
 
         // Main menu

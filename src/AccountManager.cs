@@ -106,7 +106,7 @@ public class AccountManager : MonoBehaviour
 
                 // The parameter order passes through to WebManager unchanged. The permission is
                 // sent as "0", the string form of PermissionState.basic.
-                HttpRequest action = await WebManager.ModifyUserRequest(true, true, new(WebManager.ModifyUserRequestParameterName.username), new(WebManager.ModifyUserRequestParameterName.lastonline, DateTime.Now.ToString()), new(WebManager.ModifyUserRequestParameterName.os, SettingsManager.GetOperatingSystem()), new(WebManager.ModifyUserRequestParameterName.permission, "0"));
+                HttpRequest action = await WebManager.ModifyUserRequest(true, true, new(WebManager.ModifyUserRequestParameterName.username), new(WebManager.ModifyUserRequestParameterName.lastonline, WebManager.FormatDatetime()), new(WebManager.ModifyUserRequestParameterName.os, SettingsManager.GetOperatingSystem()), new(WebManager.ModifyUserRequestParameterName.permission, "0"));
 
                 if (!action.status.requestSuccess)
                     return new ExceptionHandledData(true);

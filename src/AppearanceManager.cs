@@ -40,6 +40,9 @@ public class AppearanceManager : MonoBehaviour
         foreach (Appearance_Slider component in Resources.FindObjectsOfTypeAll<Appearance_Slider>())
             component.ChangeColor();
 
+        foreach (Appearance_Scrollbar component in Resources.FindObjectsOfTypeAll<Appearance_Scrollbar>())
+            component.ChangeColor();
+
         // These views build content with the colors current at load time. Clearing the loaded flag
         // and the refresh time forces them to rebuild in the new mode.
         VertretungsplanManager.vertretungsplanIsLoaded = false;

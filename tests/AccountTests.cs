@@ -95,6 +95,7 @@ public class AccountTests
         RequestedUserData user = App.ServerUser();
         Assert.Null(user.username);
         Assert.Equal(0, user.permission);
+        Assert.Matches("^[0-9]{4}(_[0-9]{2}){5}$", user.lastonline);
 
         App.Do("type IF_Username Tim", "click bt_create");
         Assert.Equal(id, AccountManager.settings.identity.id);
@@ -165,6 +166,7 @@ public class AccountTests
         Assert.Equal(Color.white, App.Find("txt_settingsTitle").GetComponent<TMPro.TextMeshProUGUI>().color);
         Assert.Equal(settings.bt_darkMode, settings.bt_calculator.image.sprite);
         Assert.Equal(new Color(1, 1, 1, 1), settings.toggle_advancedInformation.colors.normalColor);
+        Assert.All(Resources.FindObjectsOfTypeAll<UnityEngine.UI.Scrollbar>(), s => Assert.Equal(new Color(1, 1, 1, 0.2f), s.colors.normalColor));
         Assert.Equal("Einstellungen", App.Text("txt_settingsTitle"));
         Assert.Equal("Bestätigen", LanguageManager.SetText("Bestätigen", "Confirm"));
         Assert.Contains("\"appearance\": 1", App.Setting("userdata"));

@@ -15,6 +15,7 @@ using Xunit;
 static class App
 {
     public static Server Server { get; private set; }
+    public static string ServerFolder { get; private set; }
     public static string Root { get; private set; }
 
     public static void StartServer()
@@ -24,7 +25,7 @@ static class App
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        Server = new Server(port, Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "schoolapp-server-" + Guid.NewGuid().ToString("N"))).FullName);
+        Server = new Server(port, ServerFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "schoolapp-server-" + Guid.NewGuid().ToString("N"))).FullName);
         Server.Start();
         Environment.SetEnvironmentVariable("SCHOOLAPP_SERVER", Server.Url);
     }

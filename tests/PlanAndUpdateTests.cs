@@ -106,6 +106,7 @@ public class UpdateTests
             string old = Path.GetDirectoryName(Application.dataPath);
             Directory.CreateDirectory(Path.Combine(App.Root, "SchoolApp-1.0.0.1"));
             Publish("1.0.0.1");
+            File.Copy(typeof(Scene).Assembly.Location, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "www", "update", "SchoolApp-Data", "SchoolApp.exe"), true);
             App.Restart();
             App.Do("click bt_actionLeft");
 
@@ -113,6 +114,7 @@ public class UpdateTests
             Assert.Equal(old, File.ReadAllText(Path.Combine(installed, "new.txt")));
             Assert.True(File.Exists(Path.Combine(installed, "SchoolApp_Data", "Settings", "userdata.json")));
             Assert.True(File.Exists(Path.Combine(installed, "SchoolApp_Data", "readme.txt")));
+            Assert.True(File.Exists(Path.Combine(installed, "SchoolApp.exe")));
             Assert.False(Directory.Exists(Path.Combine(old, "SchoolApp_Data", "Settings")));
             Assert.Contains("TargetPath=" + Path.Combine(installed, "SchoolApp.exe"), File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "SchoolApp.lnk")));
             Assert.Equal(new[] { "Quit", "Start" }, new[] { App.Popups().Last().txt_buttonLeft.text, App.Popups().Last().txt_buttonRight.text });

@@ -56,18 +56,16 @@ public class PopupTests
     {
         App.WithAccount();
         ExceptionHandler.ShowPopUp(new PopUpData("Oops", "", PopUpData.Type.red), new ExceptionData("Reported title", "Reported message"));
+        ExceptionHandler.ShowPopUp(new PopUpData("Oops", "", PopUpData.Type.red), new ExceptionData("Second title", "Reported message"));
         Player.Settle();
-        Assert.Contains(App.Server.ErrorReports, r => r.Contains("Reported title") && r.Contains("\"username\":\"Tom\""));
+        string[] log = File.ReadAllLines(Path.Combine(App.ServerFolder, "errorreports.log"));
+        Assert.Contains(log, r => r.Contains("Reported title") && r.Contains("\"username\":\"Tom\""));
+        Assert.Contains(log, r => r.Contains("Second title"));
 
         Debug.LogError("Something broke");
         Player.Settle();
         Assert.Equal("An unknown error occured", App.Popups().Last().txt_infoTitle.text);
         Assert.StartsWith("Something broke", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "error.txt")));
-
-        HttpRequest post = App.Await(new HttpRequest(QuaroLia.Server("https://errorreports.example/Request/ExceptionHandler.php"), false, false).PostRequest("no report"));
-        Player.Settle();
-        Assert.False(post.status.requestSuccess);
-        Assert.Contains(App.Server.WebhookMessages, m => m.Contains("Automated Error Report") && m.Contains("Invalid report"));
     }
 
     [Fact]

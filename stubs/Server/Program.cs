@@ -103,9 +103,12 @@ namespace SchoolAppServer
                 text = ErrorReport(body);
             else if (path.StartsWith("api/webhooks/"))
             {
-                lock (gate) WebhookMessages.Add(body);
+                lock (gate)
+                {
+                    WebhookMessages.Add(body);
+                    File.AppendAllText(Path.Combine(Path.GetDirectoryName(usersFile), "webhooks.log"), body + "\n");
+                }
                 Console.WriteLine("[webhook] " + body);
-                File.AppendAllText(Path.Combine(Path.GetDirectoryName(usersFile), "webhooks.log"), body + "\n");
                 status = 204;
                 return new byte[0];
             }
@@ -168,9 +171,12 @@ namespace SchoolAppServer
             try { report = JObject.Parse(body); }
             catch (JsonException) { report = null; }
             if (report?["infotitle"] == null) return Error("Invalid report", "The body is not an error report's JSON", "ExceptionHandler");
-            lock (gate) ErrorReports.Add(body);
+            lock (gate)
+            {
+                ErrorReports.Add(body);
+                File.AppendAllText(Path.Combine(Path.GetDirectoryName(usersFile), "errorreports.log"), body + "\n");
+            }
             Console.WriteLine("[error report] " + body);
-            File.AppendAllText(Path.Combine(Path.GetDirectoryName(usersFile), "errorreports.log"), body + "\n");
             return "true";
         }
 
