@@ -85,8 +85,6 @@ public static class Scene
         return g;
     }
 
-    static T Get<T>(string name) where T : Component => objects[name].GetComponent<T>();
-
     /// <summary>Every public Unity-typed field gets an object: one per name, child of the screen it belongs to.</summary>
     static void Fill(Component script)
     {

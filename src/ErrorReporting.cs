@@ -19,7 +19,7 @@ public class ModifyUserRequestParameter
         name = _name.ToString();
         value = _value;
         // Null or empty values become "%uninstantiated%", so an empty value gives
-        // "name=%uninstantiated%" and never a bare "name=".
+        // "name=%25uninstantiated%25" (escaped) and never a bare "name=".
         if (value == null || value == "") value = "%uninstantiated%";
         parameter = name + "=" + Uri.EscapeDataString(value);
     }

@@ -20,6 +20,7 @@ public class AccountTests
         Assert.Equal(new[] { "calculator.json", "identity.json", "schoolcalendar.json", "userdata.json", "vertretungsplan.json" },
             Directory.GetFiles(AccountManager.FpSettings()).Select(Path.GetFileName).OrderBy(n => n));
         Assert.Equal("Tom", App.ServerUser().username);
+        Assert.Equal(AccountManager.settings.identity.signedUp, App.ServerUser().signedup);
         Assert.Contains(App.Server.WebhookMessages, m => m.Contains("Account has been created") && m.Contains(AccountManager.settings.identity.id));
         Assert.True(File.Exists(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop), "SchoolApp.lnk")));
         Assert.Equal(2, App.Popups().Count(p => p.txt_infoTitle.text == "Hey, there are some news for you!"));
@@ -29,7 +30,7 @@ public class AccountTests
     public void WithoutTheServerTheFirstRunShowsWelcomeAndSettles()
     {
         App.StartServer();
-        System.Environment.SetEnvironmentVariable("SCHOOLAPP_SERVER", "http://127.0.0.1:9/");
+        App.Server.Stop();
         try
         {
             var watch = System.Diagnostics.Stopwatch.StartNew();
@@ -40,7 +41,7 @@ public class AccountTests
             Assert.Contains(App.Popups(), p => p.txt_infoTitle.text == "Account could not be created");
             Assert.False(AccountManager.Settings.Exist());
         }
-        finally { System.Environment.SetEnvironmentVariable("SCHOOLAPP_SERVER", App.Server.Url); }
+        finally { App.Server.Start(); }
     }
 
     [Fact]
@@ -81,6 +82,7 @@ public class AccountTests
         App.Restart();
         Assert.Equal(AccountManager.PermissionState.basic, AccountManager.settings.userdata.permissionState);
         Assert.Contains(App.Popups(), p => p.txt_infoTitle.text == "Connection failed");
+        Assert.Contains(App.Server.ErrorReports, r => r.Contains("\"id\":\"00000001\""));
     }
 
     [Fact]
@@ -194,8 +196,9 @@ public class AccountTests
         Assert.Contains("\"fullVersion\": true", App.Setting("vertretungsplan"));
         Assert.Contains("\"autoCompletion\": false", App.Setting("calculator"));
 
+        Screen.SetResolution(1600, 1200, true);
         App.Do("click bt_aspectRatio");
-        Assert.Equal(1080, Screen.height);
+        Assert.Equal((900, false), (Screen.height, Screen.fullScreen));
         App.Restart();
         Assert.True(App.Find("exitButton"));
         Assert.Equal(200, App.Script<MainManager>().slider_zoom.value);

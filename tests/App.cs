@@ -49,6 +49,8 @@ static class App
         CalculationManager.currentCalculationType = CalculationManager.CalculationTypes.None;
         Calculator.modeRadian = false;
         Calculator.Ans = new Result(0);
+        UiAnimationManager.ToggleFullscreen_Switch_is_on = UiAnimationManager.ToggleAutostart_is_on = false;
+        Screen.SetResolution(1920, 1080, false);
         WebManager.client.DefaultRequestHeaders.Remove("token");
         GameObject manager = Scene.Build();
         Player.Settle();

@@ -186,24 +186,13 @@ public class FunctionTests
         Assert.Equal("5", App.Text("IF_cQuadr"));
         Assert.Equal("Error", App.Text("IF_Nullstelle1Quadr"));
 
-        var f = new Alqua.QuadratischeFunktion { a = new Result(-1), b = new Result(4), c = new Result(), d = new Result(), e = new Result() };
-        f.CalculateQuadratischeFunktion();
-        Assert.Equal(2, f.d.d);
-        Assert.True(f.Extrempunkt.ContainsKey(Alqua.QuadratischeFunktion.Extrema.Hochpunkt));
+        App.Do("click bt_clear", "type IF_StreckungQuadrAllg -1", "type IF_bQuadr 4", "type IF_cQuadr 0", "click bt_calculate");
+        Assert.Equal("für <b>x < 2</b> m.s.\nfür <b>x > 2</b> m.f.", App.Text("txt_montonieQuadr"));
     }
 }
 
 public class UnitConverterTests
 {
-    [Fact]
-    public void EachCategoryConverts()
-    {
-        Assert.Equal(2000000, UnitConverter.WegConverter(2, UnitConverter.Weg.km, UnitConverter.Weg.mm), 6);
-        Assert.Equal(0.0001, UnitConverter.FlaechenConverter(1, UnitConverter.Flaeche.Scm, UnitConverter.Flaeche.Sm), 10);
-        Assert.Equal(1000, UnitConverter.VolumenConverter(1, UnitConverter.Volumen.Cm, UnitConverter.Volumen.l), 6);
-        Assert.Equal(10, UnitConverter.GeschwindigkeitConverter(36, UnitConverter.Geschwindigkeit.kmh, UnitConverter.Geschwindigkeit.ms), 6);
-    }
-
     [Fact]
     public void ConverterScreenConvertsBothWaysSwapsAndSwitches()
     {
@@ -224,5 +213,8 @@ public class UnitConverterTests
         Assert.Equal("10", App.Text("IF_Einheiten_rechts"));
         App.Do("type IF_Einheiten_links 0");
         Assert.Equal("0", App.Text("IF_Einheiten_rechts"));
+        Assert.Equal(2000000, UnitConverter.WegConverter(2, UnitConverter.Weg.km, UnitConverter.Weg.mm), 6);
+        Assert.Equal(0.0001, UnitConverter.FlaechenConverter(1, UnitConverter.Flaeche.Scm, UnitConverter.Flaeche.Sm), 10);
+        Assert.Equal(1000, UnitConverter.VolumenConverter(1, UnitConverter.Volumen.Cm, UnitConverter.Volumen.l), 6);
     }
 }

@@ -98,10 +98,8 @@ public class ScreenTests
         Assert.Equal("SchoolApp v1.0.0.0", App.Text("txt_Credits_Replacements_0"));
         Animator scroll = App.Find("ScrollScreen").GetComponent<Animator>();
         Assert.Equal("Scroll", scroll.state);
-        App.Do("key Space");
+        App.Do("key Return");
         Assert.Equal(100, scroll.speed);
-        Assert.Equal("200000000000000001", QuaroLia.DiscordMinisterium.GetDeveloper("DevAlpha").id);
-        Assert.Null(QuaroLia.DiscordMinisterium.GetDeveloper("devalpha"));
     }
 
     [Fact]

@@ -55,7 +55,6 @@ namespace Alqua
                 if (a.hasValue && d.hasValue && e.hasValue && !c.hasValue)
                     c = new Result(a.d * Calculator.Sq(d.f).d + e.d);
 
-                // From b = -2·a·d: d = -b/(2·a); e.g. a = 1, b = -6 gives d = 3.
                 if (a.hasValue && b.hasValue && !d.hasValue)
                     d = new Result(-b.d / (2 * a.d));
 

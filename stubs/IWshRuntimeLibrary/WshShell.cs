@@ -6,7 +6,6 @@ namespace IWshRuntimeLibrary
 {
     public interface IWshShortcut
     {
-        string FullName { get; }
         string TargetPath { get; set; }
         string Description { get; set; }
         string IconLocation { get; set; }

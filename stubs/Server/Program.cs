@@ -65,7 +65,7 @@ namespace SchoolAppServer
             }) { IsBackground = true }.Start();
         }
 
-        public void Stop() => listener.Close();
+        public void Stop() => listener.Stop();
 
         void Serve(HttpListenerContext context)
         {

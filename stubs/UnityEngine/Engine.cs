@@ -11,10 +11,10 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer, OSXPlayer }
-    public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, Delete, A, C, V, X, Z, LeftShift, RightShift, LeftControl, RightControl, LeftAlt }
+    public enum LogType { Error, Log, Exception }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer }
+    public enum KeyCode { Return, Delete, C, V, LeftControl }
 
     public static class Application
     {
@@ -229,8 +229,5 @@ namespace AOT
 {
     /// <summary>Stand-in: SchoolApp imports this namespace but calls none of it.</summary>
     [AttributeUsage(AttributeTargets.Method)]
-    public class MonoPInvokeCallbackAttribute : Attribute
-    {
-        public MonoPInvokeCallbackAttribute(Type type) { }
-    }
+    public class MonoPInvokeCallbackAttribute : Attribute { }
 }

@@ -144,7 +144,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         internal List<Toggle> toggles = new List<Toggle>();
         public Toggle GetFirstActiveToggle() => toggles.FirstOrDefault(t => t.isOn && t.gameObject.activeInHierarchy);
     }
