@@ -144,8 +144,9 @@ public class ScreenTests
     public void TabsAndSwitchesSetTheirAnimators()
     {
         App.WithAccount();
-        App.Do("click bt_settings", "click tab_profile", "click tab_options");
+        App.Do("click bt_settings", "click tab_profile", "click tab_options", "click tab_options");
         Assert.False(App.Find("tab_profile").GetComponent<Animator>().GetBool("Tab"));
+        Assert.True(App.Find("tab_options").GetComponent<UnityEngine.UI.Toggle>().isOn);
         Assert.True(App.Find("tab_options").GetComponent<Animator>().GetBool("Tab"));
         App.Do("click toggle_fullScreen");
         Assert.True(App.Find("toggle_fullScreen").GetComponent<Animator>().GetBool("on"));

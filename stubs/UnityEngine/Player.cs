@@ -349,7 +349,7 @@ namespace UnityEngine
             Bubble<IPointerClickHandler>(target, h => h.OnPointerClick(data));
             target.GetComponent<Button>()?.onClick.Invoke();
             Toggle toggle = target.GetComponent<Toggle>();
-            if (toggle != null) toggle.isOn = !toggle.isOn;
+            if (toggle != null && !(toggle.isOn && toggle.group != null)) toggle.isOn = !toggle.isOn;
         }
 
         /// <summary>The first object from the target upwards that handles the event gets it.</summary>
