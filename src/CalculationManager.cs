@@ -263,35 +263,35 @@ public class CalculationManager : MonoBehaviour
                     else breakcondition = true;
                 }
                 // Typing a function name appends a bracket template. With insertVariables on,
-                // "pow" becomes "pow(x;n)" and the caret is set three characters from the end,
-                // which puts it right after "pow(x". With "()" it stands between the brackets.
+                // "pow" becomes "pow(x;n)" and the caret is set before the ";", which puts it
+                // right after "pow(x". With "()" it stands between the brackets.
                 if (str.EndsWith("pow"))
                 {
                     insertVariables = AccountManager.settings.calculator.insertVariables ? "(x;n)" : "()";
 
                     IF_CalculatorInput.text += insertVariables;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : 3);
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : insertVariables.Length - insertVariables.IndexOf(';'));
                 }
                 else if (str.EndsWith("log"))
                 {
                     insertVariables = AccountManager.settings.calculator.insertVariables ? "(base;value)" : "()";
 
                     IF_CalculatorInput.text += insertVariables;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : 3);
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : insertVariables.Length - insertVariables.IndexOf(';'));
                 }
                 else if (StringEndsWith(str, "rand", "random", "rnd", "rndm"))
                 {
                     insertVariables = AccountManager.settings.calculator.insertVariables ? "(min;max)" : "()";
 
                     IF_CalculatorInput.text += insertVariables;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : 3);
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : insertVariables.Length - insertVariables.IndexOf(';'));
                 }
                 else if (StringEndsWith(str, "round", "≈"))
                 {
                     insertVariables = AccountManager.settings.calculator.insertVariables ? "(x;decimals)" : "()";
 
                     IF_CalculatorInput.text += insertVariables;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : 3);
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables == "()" ? 1 : insertVariables.Length - insertVariables.IndexOf(';'));
                 }
                 else if (StringEndsWith(str, "sin", "cos", "tan", "sqrt", "rt", "wurzel", "squareroot", "root", "√", "sq", "square", "quad", "quadtrat", "^"))
                 {
@@ -343,11 +343,11 @@ public class CalculationManager : MonoBehaviour
             else if (result2 < 0)
                 txt_CalculatorResult.text = result2 == -1 ? "-π" : result2.ToString() + "π";
         }
-        // On success the numeric result is written in the theme colour. On error the last text
-        // stays but turns red.
+        // On success the numeric result, unless shown as a multiple of π, is written in the theme
+        // colour. On error the last text stays but turns red.
         if (!errorInIF)
         {
-            txt_CalculatorResult.text = lastValidCalculatorResult.ToString();
+            if (new Result(lastValidCalculatorResult / Mathf.PI).i == 0) txt_CalculatorResult.text = lastValidCalculatorResult.ToString();
             txt_CalculatorResult.color = AppearanceManager.SetColor(Color.black, Color.white);
         }
         else
@@ -359,8 +359,9 @@ public class CalculationManager : MonoBehaviour
     }
     private bool StringEndsWith(string compare, params string[] strings)
     {
+        // A name that begins a longer listed name waits for it, so "rand" still becomes "random".
         foreach (string str in strings)
-            if (compare.EndsWith(str))
+            if (compare.EndsWith(str) && !Array.Exists(strings, longer => longer.Length > str.Length && longer.StartsWith(str)))
                 return true;
         return false;
     }
@@ -497,6 +498,8 @@ public class CalculationManager : MonoBehaviour
                 IF_Dreieck_Gamma.onValueChanged.AddListener((string a) => { DreieckWinkelInput_OnValueChanged("c"); });
 
                 ClearIF(DreieckInputs());
+                // The clear also empties gamma, so the default hypotenuse's 90 is set again.
+                DreieckToggleHypothenuse_OnValueChanged();
                 break;
 
             case (int)CalculationTypes.Kreis:
@@ -603,6 +606,8 @@ public class CalculationManager : MonoBehaviour
             p = GetValue(IF_Dreieck_HypAbs_p).f,
             q = GetValue(IF_Dreieck_HypAbs_q).f,
         };
+        // An error in any field, not only the last one read, shows in the results.
+        errorInIF = Array.Exists(DreieckInputs(), IF => { GetValue(IF); return errorInIF; });
 
         // The hypotenuse is the side opposite the 90° angle, taken from whichever toggle is on.
         if (toggleDreieck_Hyp_a.isOn)
@@ -645,6 +650,7 @@ public class CalculationManager : MonoBehaviour
             alpha = GetValue(IF_Kreis_Zentriwinkel).f,
             x = GetValue(IF_Kreis_Bogenmaß).f,
         };
+        errorInIF = Array.Exists(KreisInputs(), IF => { GetValue(IF); return errorInIF; });
 
         Kreis kreisLösung = kreis.CalculateCircle(kreis);
 
@@ -909,8 +915,8 @@ public class CalculationManager : MonoBehaviour
 
             input = GetValue(IF_Einheiten_links).d;
             // A zero input is answered directly with "0" on the other side, without calling a
-            // converter.
-            if (input == 0)
+            // converter; an invalid one, which also reads as 0, shows the error there instead.
+            if (input == 0 && !errorInIF)
             {
                 UnitConverterResult2 = 0;
                 IF_Einheiten_rechts.text = "0";
@@ -943,7 +949,7 @@ public class CalculationManager : MonoBehaviour
                 UnitConverterResult2 = GetValue(IF_Einheiten_rechts).d;
 
             input = GetValue(IF_Einheiten_rechts).d;
-            if (input == 0)
+            if (input == 0 && !errorInIF)
             {
                 UnitConverterResult1 = 0;
                 IF_Einheiten_links.text = "0";
@@ -970,12 +976,12 @@ public class CalculationManager : MonoBehaviour
                     break;
             }
             if (errorInIF)
-                IF_Einheiten_rechts.text = e;
+                IF_Einheiten_links.text = e;
         }
 
         // Results are written into the field the user is not typing in, so the text being typed is
-        // not overwritten.
-        InsertResultIntoIF();
+        // not overwritten; after an invalid input the error text stays instead.
+        if (!errorInIF) InsertResultIntoIF();
     }
 
     /// <summary>

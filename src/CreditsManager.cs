@@ -13,7 +13,7 @@ public class CreditsManager : MonoBehaviour
         // Loads a text file from the team website; the file is named privacypolicy.txt but fills
         // the credits label.
         var (request, result) = await WebManager.GetString(QuaroLia.websiteUrl + "assets/texts/privacypolicy.txt");
-        if (!request.status.requestSuccess && request.requestException?.data != null) return;
+        if (!request.status.requestSuccess) return;
         // Expands short tags into TextMeshPro rich-text tags. For example "<title>Team</title>"
         // becomes "<b><smallcaps><size=50>Team</b></smallcaps></size>".
         txt_credits.text = result.Replace("<sm>", "<smallcaps>").Replace("</sm>", "</smallcaps>").Replace("<uc>", "<uppercase>").Replace("</uc>", "</uppercase>").Replace("<title>", "<b><smallcaps><size=50>").Replace("</title>", "</b></smallcaps></size>").Replace("<sub:>", "<b><cspace=-2><size=28>").Replace("</sub:>", "</b></cspace></size>");

@@ -14,8 +14,8 @@ public class DiscordWebhook
     /// </summary>
     public static async void SendErrorReport(ExceptionData data)
     {
-        string infoMess = data.infoMessage.Trim().Replace("/n", " ");
-        string infoTitle = data.infoTitle.Trim().Replace("/n", " ");
+        string infoMess = data.infoMessage.Trim().Replace("/n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\"", " ").Replace("\\", "/");
+        string infoTitle = data.infoTitle.Trim().Replace("/n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\"", " ").Replace("\\", "/");
         string errorMess = data.exceptionMessage.Trim().Replace("/n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\"", " ").Replace("\\", "/");
         string stackTrace = data.exceptionStackTrace.Trim().Replace("/n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\"", " ").Replace("\\", "/");
         // Discord limits embed field values to 1024 characters. A longer trace keeps its first
@@ -93,7 +93,7 @@ public class DiscordWebhook
             {
                 sw.Write(escapedjson);
             }
-            wr.GetResponse();
+            wr.GetResponse().Dispose();
             return new ExceptionHandledData() { exceptionOccured = false };
         }
 

@@ -40,14 +40,11 @@ public class ExceptionData
         }
     }
 
-    /// <summary>
-    /// exceptionMessage is taken from the report's infotitle field.
-    /// </summary>
     public ExceptionData(ErrorReport e)
     {
         if (e != null)
         {
-            exceptionMessage = e.infotitle;
+            exceptionMessage = e.exceptionmessage;
             exceptionStackTrace = e.exceptionstacktrace;
             infoTitle = e.infotitle;
             infoMessage = e.infomessage;

@@ -328,16 +328,16 @@ public class MainManager : MonoBehaviour
         
         List<string> messages = new List<string>();
         foreach(string[] array in messageArray){
-            foreach(string mssg in array) messages.Add(mssg);
+            // Blank entries (a trailing ';' or a text that could not be fetched) are left out.
+            foreach(string mssg in array) if(mssg.Trim().Length > 0) messages.Add(mssg);
         }
         // With no fetched texts and the built-in empty arrays, nothing is shown, but the delay and
         // the next round still run.
         if(messages.Count > 0){
             int index = new System.Random().Next(0,messages.Count);
                 if(messages[index].Trim().Length == 0){
-                    // Every entry at the chosen index must have non-whitespace text; an empty
-                    // entry triggers an immediate re-roll. Splitting text with trailing ';' always
-                    // yields such an entry, so the loop repeats until a non-empty one is drawn.
+                    // Every entry at the chosen index must have non-whitespace text; blank entries
+                    // are not collected above, so this re-roll is not reached.
                     ShowInformation();
                     return;
                 }

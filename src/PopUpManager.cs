@@ -36,6 +36,7 @@ public class PopUp : MonoBehaviour, IPointerDownHandler
         frame.color = data.color;
         bt_actionLeft.onClick.RemoveAllListeners();
         bt_actionRight.onClick.RemoveAllListeners();
+        trigger.onClick.RemoveAllListeners();
 
         bt_actionLeft.gameObject.SetActive(data.showLeft);
         bt_actionRight.gameObject.SetActive(data.showRight);
@@ -83,6 +84,8 @@ public class PopUp : MonoBehaviour, IPointerDownHandler
     public async Task DestroyInformation(int time)
     {
         await Task.Delay(time * 1000);
+        // A press may have destroyed the popup while this waited.
+        if (this == null) return;
         GetComponent<Animator>().SetTrigger("exit");
         Destroy(gameObject, 2);
     }

@@ -35,12 +35,15 @@ class UpdateManager
             manager.autoUpdateScreen.SetActive(false);
             return;
         }
-        var check = await UpdateAvailable();
-
-        string latestVersion = check.Item3.ToString();
-
         try
         {
+            var check = await UpdateAvailable();
+            // A failed version request gives none, and a reply that is no version throws: both end
+            // in the failure popup instead of reinstalling the running version.
+            if (check.Item1 == Version.Difference.none) throw new WebException("The published version could not be read");
+
+            string latestVersion = check.Item3.ToString();
+
             manager.txt_updateState.text = LanguageManager.SetText("Installiere Updates", "Installing Updates");
 
             int nmbr = new System.Random().Next(1000, 10000);
@@ -112,7 +115,8 @@ class UpdateManager
 
             ExceptionHandler.ShowPopUp(new PopUpData(
                 LanguageManager.SetText("Update erfolgreich installiert", "Updated successfully"),
-                LanguageManager.SetText("", $"The new version of the SchoolApp v{latestVersion} is stored on your computer at <i>{destinationPath}</i>." +
+                LanguageManager.SetText($"Die neue Version von SchoolApp v{latestVersion} ist auf deinem Computer unter <i>{destinationPath}</i> gespeichert." +
+                $"/nAlle deine Einstellungen und Daten wurden übertragen und du kannst unsere neuesten Funktionen sofort nutzen.", $"The new version of the SchoolApp v{latestVersion} is stored on your computer at <i>{destinationPath}</i>." +
                 $"/nAll your settings and data has been transfered and your ready to start using our latest features."),
                 PopUpData.Type.green,
                 LanguageManager.SetText("Verlassen", "Quit"), () => Application.Quit(), true,
@@ -137,11 +141,11 @@ class UpdateManager
                 LanguageManager.SetText("Erneut versuchen", "Try again"), () => manager.CheckForUpdates(), true,
                 LanguageManager.SetText("Beenden", "Quit"), () => manager.Quit()));
 
-            File.WriteAllText("C:\\Users\\user\\Desktop\\test.txt", e.StackTrace);
+            File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "test.txt"), e.StackTrace);
         }
         finally
         {
-            manager.autoUpdateScreen.SetActive(true);
+            manager.autoUpdateScreen.SetActive(false);
         }
         
     }
@@ -195,7 +199,7 @@ class UpdateManager
         catch (Exception e)
         {
             ExceptionHandler.ShowPopUp(new PopUpData("Error", "test", PopUpData.Type.red, ""), new ExceptionData(e));
-            File.WriteAllText($"C:\\Users\\user\\Documents\\popup{ new System.Random().Next(1, 10000)}.txt", e.Message + e.StackTrace);
+            File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), $"popup{ new System.Random().Next(1, 10000)}.txt"), e.Message + e.StackTrace);
         }
 
         await Task.Delay(1);
@@ -209,8 +213,9 @@ class UpdateManager
             await Task.Delay(1);
             Application.Quit();
         }
-        catch
+        catch (Exception e)
         {
+            Debug.LogException(e);
         }
         
     }

@@ -99,15 +99,16 @@ public class VertretungsplanManager : MonoBehaviour
 
         // For "morgen" the weekday is derived from tomorrow's date: the English DayOfWeek name is
         // cut to three letters and mapped, e.g. tomorrow Thursday gives "Thu" then "Do". Other
-        // values use the first two letters of the enum name, e.g. "dienstag" gives "di".
-        string wochentagKürzel = wochentag != Wochentage.morgen ? wochentag.ToString().Remove(2) : weekDaysEng[DateTime.Today.AddDays(1).DayOfWeek.ToString().Remove(3)];
+        // values use the first two letters of the enum name, capitalised like the file names, e.g.
+        // "dienstag" gives "Di".
+        string wochentagKürzel = wochentag != Wochentage.morgen ? wochentag.ToString().Substring(0, 1).ToUpper() + wochentag.ToString().Substring(1, 1) : weekDaysEng[DateTime.Today.AddDays(1).DayOfWeek.ToString().Remove(3)];
         // Weekend days have no plan file, so they fall through to Monday's plan.
         if (wochentagKürzel == "Sa" || wochentagKürzel == "So") wochentagKürzel = "Mo";
 
         // The two-letter day code selects the file name, so the enum names and the mapped values
         // must keep this prefix form.
         string url = QuaroLia.Server("https://cms.sachsen.schule/fileadmin/_special/gruppen/837/Vertretungsplan/p") + wochentagKürzel + ".xml";
-        string filepath = Application.dataPath + "Vertretungsplan.xml";
+        string filepath = Path.Combine(Application.dataPath, "Vertretungsplan.xml");
         #endregion
 
         /*---------------------------Download the file-------------------------*/
@@ -148,7 +149,21 @@ public class VertretungsplanManager : MonoBehaviour
         // No resolver, so external entities and DTDs referenced by the downloaded file are not
         // fetched.
         doc.XmlResolver = null;
-        doc.Load(filepath);
+        try
+        {
+            doc.Load(filepath);
+        }
+        catch (XmlException e)
+        {
+            // A file that is no plan (an error page, say) is dropped like a failed download.
+            File.Delete(filepath);
+            LoadingHandler.ShowScreen(false);
+            ExceptionHandler.ShowPopUp(new PopUpData(LanguageManager.SetText("Vetretungsplan konnte nicht geladen werden", "Vertertungsplan could not be loaded"),
+                ExceptionHandler.ErrorMessages.contactDevelopers, PopUpData.Type.red, LanguageManager.SetText("Erneut versuchen", "Try again"), () => SetVertretungsPlan(wochentag, requestedKlasse), true));
+
+            await WebManager.PostErrorReport(new ExceptionData(e));
+            return;
+        }
         XmlNode node = doc.DocumentElement;
         // The file is removed right after loading; the parsed document stays in memory.
         File.Delete(filepath);
@@ -303,7 +318,7 @@ public class VertretungsplanManager : MonoBehaviour
 
         if (wochentag != Wochentage.morgen)
         {
-            wochentagKürzel = wochentag.ToString().Remove(2);
+            wochentagKürzel = wochentag.ToString().Substring(0, 1).ToUpper() + wochentag.ToString().Substring(1, 1);
         }
         else
         {

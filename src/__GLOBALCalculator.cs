@@ -45,7 +45,8 @@ public class Calculator
         // A null term yields a zero result instead of throwing.
         if ( term == null ) return new Result(0);
         // normalize the string (any to lower form, set multiplication fe)
-        term = Regex.Replace(term.ToLower().Replace("pi", Mathf.PI.ToString()), "(?<![a-z])e(?![a-z])", Math.E.ToString()).Replace("ans", Ans.s).Replace("π", Mathf.PI.ToString()).Replace(")(", ")*(");  // Number replacements
+        // Constants go in brackets, so a number beside them is multiplied: "2pi" becomes "2*(3.141593)".
+        term = Regex.Replace(term.ToLower().Replace("pi", "(" + Mathf.PI + ")"), "(?<![a-z])e(?![a-z])", "(" + Math.E + ")").Replace("ans", "(" + Ans.s + ")").Replace("π", "(" + Mathf.PI + ")").Replace(")(", ")*(");  // Number replacements
         // Comma input becomes a dot so that a typed decimal comma is read as a decimal point; a
         // real argument separator must be typed as ";".
         term = ToPoint(term);
@@ -248,8 +249,9 @@ public class Calculator
     /// </inheritdoc>
     public static Result Random(int max, int min = 0, Boolean ints = true)
     {
-        // A new generator is created on each call.
-        System.Random randomNumberGenerator = new System.Random();
+        // A new generator is created on each call, seeded apart from the clock so that calls in
+        // quick succession differ.
+        System.Random randomNumberGenerator = new System.Random(Guid.NewGuid().GetHashCode());
 
         // ints chooses between an integer from Next and a 0..1 double from NextDouble, which
         // ignores min and max.

@@ -70,6 +70,18 @@ public class AccountTests
         Assert.True(App.Script<SettingsManager>().bt_vertretungsplan.enabled);
         Assert.True(App.Find("informationPopUp(Clone)"));
         Assert.DoesNotContain(App.Popups(), p => p.txt_infoTitle.text == "Hey, there are some news for you!");
+
+        // Texts of only blank entries show no tip or fun fact.
+        string[] texts = Directory.GetFiles(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "www", "assets", "texts"), "1-*.txt", SearchOption.AllDirectories);
+        string[] kept = texts.Select(File.ReadAllText).ToArray();
+        try
+        {
+            foreach (string file in texts) File.WriteAllText(file, " ; ");
+            App.Restart();
+            Assert.True(App.Find("mainMenuScreen"));
+            Assert.Null(App.Find("informationPopUp(Clone)"));
+        }
+        finally { for (int i = 0; i < texts.Length; i++) File.WriteAllText(texts[i], kept[i]); }
     }
 
     [Fact]

@@ -23,6 +23,8 @@ public class CalculatorTests
         Assert.Equal("42.22702", App.Text("txt_CalculatorResult"));
         App.Do("type IF_CalculatorInput", "type IF_CalculatorInput 2*e+2,5");
         Assert.Equal("7.936563", App.Text("txt_CalculatorResult"));
+        App.Do("type IF_CalculatorInput 2pi");
+        Assert.Equal("2π", App.Text("txt_CalculatorResult"));
 
         App.Do("type IF_CalculatorInput 2*3", "click bt_equals", "type IF_CalculatorInput ans*2");
         Assert.Equal("12", App.Text("txt_CalculatorResult"));
@@ -60,11 +62,17 @@ public class CalculatorTests
         Assert.Equal("sqrt(9)", calc.IF_CalculatorInput.text);
         App.Do("type IF_CalculatorInput", "click key_sqrt", "click key_1", "click key_6");
         Assert.Equal("sqrt(16)", calc.IF_CalculatorInput.text);
+        App.Do("type IF_CalculatorInput", "type IF_CalculatorInput rand");
+        Assert.Equal("rand", calc.IF_CalculatorInput.text);
+        App.Do("type IF_CalculatorInput random");
+        Assert.Equal("random()", calc.IF_CalculatorInput.text);
 
         App.Do("click bt_hub", "click bt_back", "click bt_settings", "set toggle_insertVariables on", "click bt_back", "click bt_calculator", "click bt_open_calculator");
         App.Do("type IF_CalculatorInput", "type IF_CalculatorInput pow");
         Assert.Equal("pow(x;n)", calc.IF_CalculatorInput.text);
         Assert.Equal(5, calc.IF_CalculatorInput.caretPosition);
+        App.Do("type IF_CalculatorInput", "type IF_CalculatorInput log");
+        Assert.Equal(("log(base;value)", 8), (calc.IF_CalculatorInput.text, calc.IF_CalculatorInput.caretPosition));
         Assert.Contains("\"insertVariables\": true", App.Setting("calculator"));
     }
 
@@ -113,6 +121,9 @@ public class GeometryTests
         App.Do("type calculationInputPrefab(Clone)[0] 6", "click bt_calculate");
         Assert.Equal(new[] { "6", "4", "7.211102" }, Fields().Take(3));
         Assert.False(App.Find("calculationInputPrefab(Clone)[2]").GetComponent<TMP_InputField>().interactable);
+
+        App.Do("click bt_clear", "type calculationInputPrefab(Clone)[0] 3", "type calculationInputPrefab(Clone)[1] 4+*", "click bt_calculate");
+        Assert.Equal("Error", Fields()[2]);
     }
 
     [Fact]
@@ -213,6 +224,10 @@ public class UnitConverterTests
         Assert.Equal("10", App.Text("IF_Einheiten_rechts"));
         App.Do("type IF_Einheiten_links 0");
         Assert.Equal("0", App.Text("IF_Einheiten_rechts"));
+        App.Do("type IF_Einheiten_links 2++");
+        Assert.Equal("Error", App.Text("IF_Einheiten_rechts"));
+        App.Do("type IF_Einheiten_rechts 3**");
+        Assert.Equal(("Error", "3**"), (App.Text("IF_Einheiten_links"), App.Text("IF_Einheiten_rechts")));
         Assert.Equal(2000000, UnitConverter.WegConverter(2, UnitConverter.Weg.km, UnitConverter.Weg.mm), 6);
         Assert.Equal(0.0001, UnitConverter.FlaechenConverter(1, UnitConverter.Flaeche.Scm, UnitConverter.Flaeche.Sm), 10);
         Assert.Equal(1000, UnitConverter.VolumenConverter(1, UnitConverter.Volumen.Cm, UnitConverter.Volumen.l), 6);

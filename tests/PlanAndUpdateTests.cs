@@ -15,12 +15,17 @@ public class VertretungsplanTests
     }
 
     /// <summary>Tomorrow's plan file; a weekend picks Monday's.</summary>
-    static XmlDocument TomorrowsPlan()
+    static string TomorrowsPlanFile()
     {
         DayOfWeek day = DateTime.Today.AddDays(1).DayOfWeek;
         string code = day == DayOfWeek.Saturday || day == DayOfWeek.Sunday ? "Mo" : new[] { "", "Mo", "Di", "Mi", "Do", "Fr" }[(int)day];
+        return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "www", "fileadmin", "_special", "gruppen", "837", "Vertretungsplan", "p" + code + ".xml");
+    }
+
+    static XmlDocument TomorrowsPlan()
+    {
         var doc = new XmlDocument();
-        doc.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "www", "fileadmin", "_special", "gruppen", "837", "Vertretungsplan", "p" + code + ".xml"));
+        doc.Load(TomorrowsPlanFile());
         return doc;
     }
 
@@ -57,6 +62,17 @@ public class VertretungsplanTests
         App.Do("click bt_vertretungsplan");
         Assert.Empty(Rows());
         Assert.True(App.Find("txt_vertretungsplan_keineänderungen(Clone)"));
+
+        string plan = File.ReadAllText(TomorrowsPlanFile());
+        try
+        {
+            File.WriteAllText(TomorrowsPlanFile(), "<html><body>Wartung");
+            App.Do("click bt_reload");
+            Assert.Contains(App.Popups(), p => p.txt_infoTitle.text == "Vertertungsplan could not be loaded");
+            Assert.Null(App.Find("loadingScreen"));
+            Assert.False(File.Exists(Path.Combine(Application.dataPath, "Vertretungsplan.xml")));
+        }
+        finally { File.WriteAllText(TomorrowsPlanFile(), plan); }
     }
 }
 
@@ -93,6 +109,17 @@ public class UpdateTests
             App.Restart();
             PopUp optional = App.Popups().Single(p => p.txt_infoTitle.text == "Update available");
             Assert.Equal("Ignore", optional.txt_buttonRight.text);
+
+            // A reply that is no version, then no reply: the update fails with its popup.
+            Publish("1.0");
+            optional.bt_actionLeft.onClick.Invoke();
+            Player.Settle();
+            File.Delete(versionFile);
+            optional.bt_actionLeft.onClick.Invoke();
+            Player.Settle();
+            Assert.Equal(2, App.Popups().Count(p => p.txt_infoTitle.text == "Updating failed"));
+            Assert.False(App.Script<MainManager>().autoUpdateScreen.activeSelf);
+            Assert.StartsWith("The published version could not be read", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "error.txt")));
         }
         finally { Publish("1.0.0.0"); }
     }

@@ -62,6 +62,10 @@ public class PopupTests
         Assert.Contains(log, r => r.Contains("Reported title") && r.Contains("\"username\":\"Tom\""));
         Assert.Contains(log, r => r.Contains("Second title"));
 
+        App.Await(new HttpRequest(App.Server.Url + "Request/ExceptionHandler.php", false, false).PostRequest("{}"));
+        Player.Settle();
+        Assert.Equal("Automated Error Report", Newtonsoft.Json.Linq.JObject.Parse(App.Server.WebhookMessages.Last())["embeds"][0]["title"]);
+
         Debug.LogError("Something broke");
         Player.Settle();
         Assert.Equal("An unknown error occured", App.Popups().Last().txt_infoTitle.text);

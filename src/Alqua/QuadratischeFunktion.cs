@@ -58,8 +58,7 @@ namespace Alqua
                 if (a.hasValue && b.hasValue && !d.hasValue)
                     d = new Result(-b.d / (2 * a.d));
 
-                // Uses c even when c has no value.
-                if (a.hasValue && d.hasValue && !e.hasValue)
+                if (a.hasValue && c.hasValue && d.hasValue && !e.hasValue)
                     e = new Result(c.d - a.d * Calculator.Sq(d.f).d);
 
                 // Real zeros exist only when e and a have opposite signs (or e is 0): x = d ±
