@@ -15,7 +15,10 @@ class UpdateManager
         var response = await new HttpRequest(QuaroLia.Server("https://downloads.example/SchoolApp/Data/version.txt"), false, true).GetStringAsync();
         if (!response.status.requestSuccess) return (Version.Difference.none, Version.Elements.none, new Version(Application.version));
 
-        Version latestVersion = new Version(response.content.ToString());
+        Version latestVersion;
+        // A reply that is no version counts as a failed request.
+        try { latestVersion = new Version(response.content.ToString()); }
+        catch (Exception) { return (Version.Difference.none, Version.Elements.none, new Version(Application.version)); }
         Version currentVersion = new Version(Application.version);
 
         var comparedVersion = currentVersion.Compare(latestVersion);
@@ -38,8 +41,8 @@ class UpdateManager
         try
         {
             var check = await UpdateAvailable();
-            // A failed version request gives none, and a reply that is no version throws: both end
-            // in the failure popup instead of reinstalling the running version.
+            // A failed or unreadable version request gives none, which ends in the failure popup
+            // instead of reinstalling the running version.
             if (check.Item1 == Version.Difference.none) throw new WebException("The published version could not be read");
 
             string latestVersion = check.Item3.ToString();

@@ -120,6 +120,10 @@ public class UpdateTests
             Assert.Equal(2, App.Popups().Count(p => p.txt_infoTitle.text == "Updating failed"));
             Assert.False(App.Script<MainManager>().autoUpdateScreen.activeSelf);
             Assert.StartsWith("The published version could not be read", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "error.txt")));
+
+            Publish("1.0");
+            App.Restart();
+            Assert.DoesNotContain(App.Popups(), p => p.txt_infoTitle.text == "An unknown error occured");
         }
         finally { Publish("1.0.0.0"); }
     }
