@@ -1,5 +1,4 @@
 using UnityEngine;
-using CalcContext = Alqua.CalculatorContext;
 
 namespace Alqua
 {
