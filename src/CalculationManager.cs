@@ -729,7 +729,7 @@ public class CalculationManager : MonoBehaviour
             punkt2 = new Punkt(GetValue(IF_x2LinF), GetValue(IF_y2LinF))
         };
 
-        LineareFunktion lineareFunktionLösung = lineareFunktion.CalculateLineareFunktion();
+        lineareFunktion.CalculateLineareFunktion();
 
         // Values the solver could not determine are shown as "-".
         IF_nullstelleLinF.text = lineareFunktion.xo.hasValue ? lineareFunktion.xo.d.ToString() : "-";
@@ -887,7 +887,7 @@ public class CalculationManager : MonoBehaviour
         dropdownOptions.Clear();
         foreach (string option in UnitConverter.UnitCategories_string_array)
         {
-            dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option.ToString() });
+            dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option });
         }
         drop_Einheiten_Kategorien.ClearOptions();
         drop_Einheiten_Kategorien.AddOptions(dropdownOptions);
@@ -998,25 +998,25 @@ public class CalculationManager : MonoBehaviour
             case UnitConverter.UnitCategories.Strecke:
                 foreach (string option in UnitConverter.weg_string_array)
                 {
-                    dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option.ToString() });
+                    dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option });
                 }
                 break;
             case UnitConverter.UnitCategories.Flaeche:
                 foreach (string option in UnitConverter.flaeche_string_array)
                 {
-                    dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option.ToString() });
+                    dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option });
                 }
                 break;
             case UnitConverter.UnitCategories.Volumen:
                 foreach (string option in UnitConverter.volumen_string_array)
                 {
-                    dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option.ToString() });
+                    dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option });
                 }
                 break;
             case UnitConverter.UnitCategories.Geschwindigkeit:
                 foreach (string option in UnitConverter.geschwindigkeit_string_array)
                 {
-                    dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option.ToString() });
+                    dropdownOptions.Add(new TMP_Dropdown.OptionData() { text = option });
                 }
                 break;
             default:

@@ -21,7 +21,7 @@ public class Result
             i = int.TryParse(result.ToString(), out int i1) ? i1 : 0;
             // Parsing uses the current culture, so a decimal comma versus dot in ToString output
             // decides whether f, d and dec get a value.
-            f = float.TryParse(result.ToString(), out float f1) ? (float)f1 : 0;
+            f = float.TryParse(result.ToString(), out float f1) ? f1 : 0;
             d = double.TryParse(result.ToString(), out double d1) ? d1 : .0;
             dec = decimal.TryParse(result.ToString(), out decimal dec1) ? dec1 : 0;
             s = result.ToString();

@@ -39,7 +39,7 @@ public class CalendarEvent : MonoBehaviour
         if (creator.DisplayName == null)
             creator.DisplayName = creator.Email.Remove(creator.Email.LastIndexOf("@"));
 
-        var eventData = new EventData
+        return new EventData
         {
             id = id,
             summary = summary,
@@ -53,8 +53,6 @@ public class CalendarEvent : MonoBehaviour
             link = link,
             discordLink = discordLink
         };
-
-        return eventData;
     }
 
     public EventData eventData;

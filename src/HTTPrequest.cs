@@ -211,7 +211,6 @@ public class HttpRequest
 
         try
         {
-            HttpClient httpClient = WebManager.client;
             // postContent must already be serialized JSON. new Uri throws on a null or relative
             // httpUrl, which lands in the catch.
             var request = new HttpRequestMessage
@@ -220,7 +219,7 @@ public class HttpRequest
                 Method = HttpMethod.Post,
                 Content = new StringContent(content: postContent, encoding: Encoding.UTF8, mediaType: "application/json")
             };
-            HttpResponseMessage response = await httpClient.SendAsync(request);
+            HttpResponseMessage response = await WebManager.client.SendAsync(request);
             await HandleResponse(response);
 
             if (!status.requestSuccess)

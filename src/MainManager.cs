@@ -187,7 +187,7 @@ public class MainManager : MonoBehaviour
                 await WebManager.ModifyUserRequest(false, false, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.lastonline, WebManager.FormatDatetime()));
             }
             Application.quitting += Quit;
-            HttpRequest r = await WebManager.ModifyUserRequest(false, false, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.lastonline, WebManager.FormatDatetime()), new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.os, SettingsManager.GetOperatingSystem()));
+            await WebManager.ModifyUserRequest(false, false, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.lastonline, WebManager.FormatDatetime()), new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.os, SettingsManager.GetOperatingSystem()));
         }
         (UpdateManager.Version.Difference, UpdateManager.Version.Elements, UpdateManager.Version) updatestate = await UpdateManager.UpdateAvailable();
         // News is fetched only when the installed version is not older than the published one, so
@@ -201,7 +201,6 @@ public class MainManager : MonoBehaviour
     {
         new WaitForEndOfFrame();
         new WaitForEndOfFrame();
-        string filePathNewTxt = System.IO.Path.Combine(Application.dataPath, "new.txt");
         bool action = await UpdateManager.HandleNewVersion();
         // When HandleNewVersion reports it acted, the availability check is skipped for this
         // start.
@@ -280,7 +279,7 @@ public class MainManager : MonoBehaviour
         toggle_autoCompletion.isOn = d.calculator.autoCompletion;
         toggle_insertVariables.isOn = d.calculator.insertVariables;
 
-        slider_maxDays.value = (float)d.schoolCalendar.maxDays;
+        slider_maxDays.value = d.schoolCalendar.maxDays;
         slider_maxEvents.value = d.schoolCalendar.maxEvents;
         slider_refreshTime.value = d.schoolCalendar.calendarRefreshTimeSpan;
 

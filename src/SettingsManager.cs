@@ -280,7 +280,7 @@ public class SettingsManager : MonoBehaviour
         AccountManager.settings.userdata.username = username;
         AccountManager.Settings.Save(AccountManager.Settings.Type.userdata);
 
-        var resp = await WebManager.ModifyUserRequest(visible: true, showException: true, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.username, username));
+        await WebManager.ModifyUserRequest(visible: true, showException: true, new ModifyUserRequestParameter(WebManager.ModifyUserRequestParameterName.username, username));
     }
 
     public static List<char> illegalCharacters

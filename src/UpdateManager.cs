@@ -51,7 +51,6 @@ class UpdateManager
 
             int nmbr = new System.Random().Next(1000, 10000);
             string currentApplicationPath = Path.GetDirectoryName(Application.dataPath);
-            string applicationDestination = Directory.GetParent(Path.GetDirectoryName(Application.dataPath)).FullName;
             string sourcePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), $"SchoolAppBuild-{ latestVersion }-zip{ nmbr}.zip");
             string copyPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), $"SchoolAppBuild-{latestVersion }-folder{ nmbr }");
             string destinationOriginPath = Path.Combine(Directory.GetParent(Path.GetDirectoryName(Application.dataPath)).FullName, "SchoolApp-" + latestVersion);

@@ -100,7 +100,6 @@ public class WebManager : MonoBehaviour
 
         if (!response.status.requestSuccess) return new HttpRequest(false);
         string[] files = response.content.ToStringArray();
-        string message = string.Empty;
 
         List<string> news = new List<string>();
         List<string> old = AccountManager.settings.userdata.openedNews.ToList();
