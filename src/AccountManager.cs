@@ -592,7 +592,7 @@ public class AccountManager : MonoBehaviour
 
         // Only a full reset leaves the user without an account, so only that case returns to the
         // welcome screen.
-        if (type == 0)
+        if ((Settings.Type)type == Settings.Type.all)
         {
             settingsScreen.SetActive(false);
 
@@ -613,7 +613,7 @@ public class AccountManager : MonoBehaviour
     {
         // The reset only runs from the popup's confirm callback, which performs a full reset (type
         // 0).
-        ExceptionHandler.ShowPopUp(new PopUpData(LanguageManager.SetText("Bestätigen", "Confirm"), LanguageManager.SetText("Bist du sicher, dass du deinen Account zurücksetzen willst?/nDieser Vorgang kann nicht rückgängig gemacht werden!", "Are you sure you want to reset your account?/nThis action cannot be undone!"), PopUpData.Type.red, LanguageManager.SetText("Bestätigen", "Confirm"), () => DeleteSettings(0), true, LanguageManager.SetText("Abbrechen", "Cancel")));
+        ExceptionHandler.ShowPopUp(new PopUpData(LanguageManager.SetText("Bestätigen", "Confirm"), LanguageManager.SetText("Bist du sicher, dass du deinen Account zurücksetzen willst?/nDieser Vorgang kann nicht rückgängig gemacht werden!", "Are you sure you want to reset your account?/nThis action cannot be undone!"), PopUpData.Type.red, LanguageManager.SetText("Bestätigen", "Confirm"), () => DeleteSettings((int)Settings.Type.all), true, LanguageManager.SetText("Abbrechen", "Cancel")));
     }
     #endregion
 }

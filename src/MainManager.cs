@@ -313,14 +313,14 @@ public class MainManager : MonoBehaviour
                 messageArray.Add(tipp_0[lan]);
                 // Permission values rank basic < 1 < 2, so higher permissions see every lower
                 // tier's texts as well as their own.
-                if(perm >= 1) messageArray.Add(tipp_1[lan]); //Authentifiziert oder mehr?
-                if(perm >= 2) messageArray.Add(tipp_2[lan]); //Betatester?
+                if(perm >= (int)AccountManager.PermissionState.school) messageArray.Add(tipp_1[lan]); //Authentifiziert oder mehr?
+                if(perm >= (int)AccountManager.PermissionState.klasse) messageArray.Add(tipp_2[lan]); //Betatester?
                 title = "Tipp:";
             break;
             case 1: //FACT
                 messageArray.Add(funfact_0[lan]);
-                if(perm >= 1) messageArray.Add(funfact_1[lan]);
-                if(perm >= 2) messageArray.Add(funfact_2[lan]);
+                if(perm >= (int)AccountManager.PermissionState.school) messageArray.Add(funfact_1[lan]);
+                if(perm >= (int)AccountManager.PermissionState.klasse) messageArray.Add(funfact_2[lan]);
                 title = "Fun fact:";
             break;
         }

@@ -366,25 +366,25 @@ public class SettingsManager : MonoBehaviour
         txt_Success.enabled = false;
         toggles_permission[permissions].isOn = true;
 
-        if (permissions == 0)
+        if (permissions == (int)AccountManager.PermissionState.basic)
         {
             txt_permissions_description.text = LanguageManager.SetText("Zugriff auf allgemeine Funktionen der App", "Access to general features of SchoolApp");
             tempSelectedPermissions = AccountManager.PermissionState.basic;
         }
-        else if (permissions == 1)
+        else if (permissions == (int)AccountManager.PermissionState.school)
         {
             txt_permissions_description.text = LanguageManager.SetText("Zugriff auf den Vertretungsplan", "Access to the Vertretungsplan");
             txt_permissions_password_description.text = LanguageManager.SetText("Das normale Vertretungsplan - Passwort", "The normal password of the Vertretungsplan");
             tempSelectedPermissions = AccountManager.PermissionState.school;
         }
-        else if (permissions == 2)
+        else if (permissions == (int)AccountManager.PermissionState.klasse)
         {
             txt_permissions_description.text = LanguageManager.SetText("Zugriff auf den SchulKalender", "Access to the SchoolCalendar");
             txt_permissions_password_description.text = LanguageManager.SetText("Das klasseninterne Passwort", "The class intern password");
             tempSelectedPermissions = AccountManager.PermissionState.klasse;
         }
 
-        IF_Password.gameObject.SetActive(permissions > 0);
+        IF_Password.gameObject.SetActive(permissions > (int)AccountManager.PermissionState.basic);
         if (permissions <= (int)AccountManager.settings.userdata.permissionState) IF_Password.gameObject.SetActive(false);
     }
 
