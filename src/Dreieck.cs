@@ -64,7 +64,7 @@ class Dreieck
     {
         // A value of 0 means "unknown" in this method; a real zero length or angle cannot be told
         // apart from a missing one.
-        float currentUnknown = 0; float firstPoint = tri.q; float secondPoint = tri.p; float firstRelevantLeg = 0; float secondRelevantLeg = 0; float height = tri.h; float area = tri.A; float circumference = tri.u; float firstUnkownAngle = 0; float secondUnkownAngle = 0; float rightAngle = 90;  // prepare variables
+        float hypotenuse = 0; float firstSection = tri.q; float secondSection = tri.p; float firstRelevantLeg = 0; float secondRelevantLeg = 0; float height = tri.h; float area = tri.A; float circumference = tri.u; float firstUnkownAngle = 0; float secondUnkownAngle = 0; float rightAngle = 90;  // prepare variables
         HypotenusenSeite hyp = tri.Hypotenuse;
         #region rearrange variable into the legs for the hypotenuse
         // The triangle is mapped onto a fixed shape: hypotenuse, two legs and their opposite
@@ -72,13 +72,13 @@ class Dreieck
         switch ( hyp )
         {
             case HypotenusenSeite.a:
-                currentUnknown = tri.a; firstRelevantLeg = tri.c; secondRelevantLeg = tri.b; firstUnkownAngle = tri.beta; secondUnkownAngle = tri.gamma; rightAngle = tri.alpha;
+                hypotenuse = tri.a; firstRelevantLeg = tri.c; secondRelevantLeg = tri.b; firstUnkownAngle = tri.beta; secondUnkownAngle = tri.gamma; rightAngle = tri.alpha;
                 break;
             case HypotenusenSeite.b:
-                currentUnknown = tri.b; firstRelevantLeg = tri.a; secondRelevantLeg = tri.c; firstUnkownAngle = tri.gamma; secondUnkownAngle = tri.alpha; rightAngle = tri.beta;
+                hypotenuse = tri.b; firstRelevantLeg = tri.a; secondRelevantLeg = tri.c; firstUnkownAngle = tri.gamma; secondUnkownAngle = tri.alpha; rightAngle = tri.beta;
                 break;
             case HypotenusenSeite.c:
-                currentUnknown = tri.c; firstRelevantLeg = tri.b; secondRelevantLeg = tri.a; firstUnkownAngle = tri.alpha; secondUnkownAngle = tri.beta; rightAngle = tri.gamma;
+                hypotenuse = tri.c; firstRelevantLeg = tri.b; secondRelevantLeg = tri.a; firstUnkownAngle = tri.alpha; secondUnkownAngle = tri.beta; rightAngle = tri.gamma;
                 break;
         }
         #endregion
@@ -86,7 +86,7 @@ class Dreieck
         int maxIterations = 0;
         // Loops until all eleven values are nonzero; each pass can use values found in the pass
         // before.
-        while ( currentUnknown == 0 || firstPoint == 0 || secondPoint == 0 || firstRelevantLeg == 0 || secondRelevantLeg == 0 || height == 0 || area == 0 || circumference == 0 || firstUnkownAngle == 0 || secondUnkownAngle == 0 ||
+        while ( hypotenuse == 0 || firstSection == 0 || secondSection == 0 || firstRelevantLeg == 0 || secondRelevantLeg == 0 || height == 0 || area == 0 || circumference == 0 || firstUnkownAngle == 0 || secondUnkownAngle == 0 ||
             rightAngle == 0 ) // stop the calculation if no unknowns are left
         {
             // Caps the passes at about 50, so input that cannot be solved ends with zeros left,
@@ -104,105 +104,105 @@ class Dreieck
                 #region Calculation
                 #region Parameter length without Parameter values
                 // Pythagoras: legs 3 and 4 give hypotenuse 5.
-                if ( currentUnknown == 0 && firstRelevantLeg != 0 && secondRelevantLeg != 0 )
-                    currentUnknown = Mathf.Sqrt((firstRelevantLeg * firstRelevantLeg) + (secondRelevantLeg * secondRelevantLeg));
+                if ( hypotenuse == 0 && firstRelevantLeg != 0 && secondRelevantLeg != 0 )
+                    hypotenuse = Mathf.Sqrt((firstRelevantLeg * firstRelevantLeg) + (secondRelevantLeg * secondRelevantLeg));
                 // The first angle lies opposite the second leg, so hypotenuse = leg / sin(angle);
                 // e.g. 3 / sin 36.87° = 5.
-                if ( currentUnknown == 0 && secondRelevantLeg != 0 && firstUnkownAngle != 0 )
-                    currentUnknown = secondRelevantLeg / Calculator.Sin(firstUnkownAngle).f;
-                if ( currentUnknown == 0 && firstRelevantLeg != 0 && firstUnkownAngle != 0 )
-                    currentUnknown = firstRelevantLeg / Calculator.Cos(firstUnkownAngle).f;
-                if ( currentUnknown == 0 && firstRelevantLeg != 0 && secondUnkownAngle != 0 )
-                    currentUnknown = firstRelevantLeg / Calculator.Sin(secondUnkownAngle).f;
-                if ( currentUnknown == 0 && secondRelevantLeg != 0 && secondUnkownAngle != 0 )
-                    currentUnknown = secondRelevantLeg / Calculator.Cos(secondUnkownAngle).f;
+                if ( hypotenuse == 0 && secondRelevantLeg != 0 && firstUnkownAngle != 0 )
+                    hypotenuse = secondRelevantLeg / Calculator.Sin(firstUnkownAngle).f;
+                if ( hypotenuse == 0 && firstRelevantLeg != 0 && firstUnkownAngle != 0 )
+                    hypotenuse = firstRelevantLeg / Calculator.Cos(firstUnkownAngle).f;
+                if ( hypotenuse == 0 && firstRelevantLeg != 0 && secondUnkownAngle != 0 )
+                    hypotenuse = firstRelevantLeg / Calculator.Sin(secondUnkownAngle).f;
+                if ( hypotenuse == 0 && secondRelevantLeg != 0 && secondUnkownAngle != 0 )
+                    hypotenuse = secondRelevantLeg / Calculator.Cos(secondUnkownAngle).f;
                 // The height stands on the hypotenuse, so A = c·h/2; A 6 with h 2.4 gives 5.
-                if ( currentUnknown == 0 && area != 0 && height != 0 )
-                    currentUnknown = 2 * area / height;
-                if ( currentUnknown == 0 && circumference != 0 && firstRelevantLeg != 0 && secondRelevantLeg != 0 )
-                    currentUnknown = circumference - firstRelevantLeg - secondRelevantLeg;
+                if ( hypotenuse == 0 && area != 0 && height != 0 )
+                    hypotenuse = 2 * area / height;
+                if ( hypotenuse == 0 && circumference != 0 && firstRelevantLeg != 0 && secondRelevantLeg != 0 )
+                    hypotenuse = circumference - firstRelevantLeg - secondRelevantLeg;
                 // Leg theorem a² = c·q: leg 4 with section 3.2 gives 16/3.2 = 5.
-                if ( currentUnknown == 0 && firstPoint != 0 && firstRelevantLeg != 0 )
-                    currentUnknown = (firstRelevantLeg * firstRelevantLeg) / firstPoint;
-                if ( currentUnknown == 0 && secondPoint != 0 && secondRelevantLeg != 0 )
-                    currentUnknown = (secondRelevantLeg * secondRelevantLeg) / secondPoint;
+                if ( hypotenuse == 0 && firstSection != 0 && firstRelevantLeg != 0 )
+                    hypotenuse = (firstRelevantLeg * firstRelevantLeg) / firstSection;
+                if ( hypotenuse == 0 && secondSection != 0 && secondRelevantLeg != 0 )
+                    hypotenuse = (secondRelevantLeg * secondRelevantLeg) / secondSection;
 
                 // A NaN from a negative root here counts as nonzero, so a leg longer than the
                 // hypotenuse leaves NaN that is never recomputed.
-                if ( firstRelevantLeg == 0 && currentUnknown != 0 && secondRelevantLeg != 0 )
-                    firstRelevantLeg = Mathf.Sqrt((currentUnknown * currentUnknown) - (secondRelevantLeg * secondRelevantLeg));
+                if ( firstRelevantLeg == 0 && hypotenuse != 0 && secondRelevantLeg != 0 )
+                    firstRelevantLeg = Mathf.Sqrt((hypotenuse * hypotenuse) - (secondRelevantLeg * secondRelevantLeg));
                 if ( firstRelevantLeg == 0 && area != 0 && secondRelevantLeg != 0 )
                     firstRelevantLeg = 2 * area / secondRelevantLeg;
-                if ( firstRelevantLeg == 0 && firstPoint != 0 && height != 0 )
-                    firstRelevantLeg = Mathf.Sqrt((firstPoint * firstPoint) + (height * height));
-                if ( firstRelevantLeg == 0 && currentUnknown != 0 && firstUnkownAngle != 0 )
-                    firstRelevantLeg = Calculator.Cos(firstUnkownAngle).f * currentUnknown;
+                if ( firstRelevantLeg == 0 && firstSection != 0 && height != 0 )
+                    firstRelevantLeg = Mathf.Sqrt((firstSection * firstSection) + (height * height));
+                if ( firstRelevantLeg == 0 && hypotenuse != 0 && firstUnkownAngle != 0 )
+                    firstRelevantLeg = Calculator.Cos(firstUnkownAngle).f * hypotenuse;
                 if ( firstRelevantLeg == 0 && secondRelevantLeg != 0 && firstUnkownAngle != 0 )
                     firstRelevantLeg = secondRelevantLeg / Calculator.Tan(firstUnkownAngle).f;
-                if ( firstRelevantLeg == 0 && currentUnknown != 0 && secondUnkownAngle != 0 )
-                    firstRelevantLeg = Calculator.Sin(secondUnkownAngle).f * currentUnknown;
+                if ( firstRelevantLeg == 0 && hypotenuse != 0 && secondUnkownAngle != 0 )
+                    firstRelevantLeg = Calculator.Sin(secondUnkownAngle).f * hypotenuse;
                 if ( firstRelevantLeg == 0 && secondRelevantLeg != 0 && secondUnkownAngle != 0 )
                     firstRelevantLeg = Calculator.Tan(secondUnkownAngle).f * secondRelevantLeg;
-                if ( firstRelevantLeg == 0 && circumference != 0 && currentUnknown != 0 && secondRelevantLeg != 0 )
-                    firstRelevantLeg = circumference - currentUnknown - secondRelevantLeg;
-                if ( firstRelevantLeg == 0 && currentUnknown != 0 && firstPoint != 0 )
-                    firstRelevantLeg = Mathf.Sqrt(currentUnknown * firstPoint);
+                if ( firstRelevantLeg == 0 && circumference != 0 && hypotenuse != 0 && secondRelevantLeg != 0 )
+                    firstRelevantLeg = circumference - hypotenuse - secondRelevantLeg;
+                if ( firstRelevantLeg == 0 && hypotenuse != 0 && firstSection != 0 )
+                    firstRelevantLeg = Mathf.Sqrt(hypotenuse * firstSection);
 
-                if ( secondRelevantLeg == 0 && currentUnknown != 0 && firstRelevantLeg != 0 )
-                    secondRelevantLeg = Mathf.Sqrt((currentUnknown * currentUnknown) - (firstRelevantLeg * firstRelevantLeg));
+                if ( secondRelevantLeg == 0 && hypotenuse != 0 && firstRelevantLeg != 0 )
+                    secondRelevantLeg = Mathf.Sqrt((hypotenuse * hypotenuse) - (firstRelevantLeg * firstRelevantLeg));
                 if ( secondRelevantLeg == 0 && area != 0 && firstRelevantLeg != 0 )
                     secondRelevantLeg = 2 * area / firstRelevantLeg;
-                if ( secondRelevantLeg == 0 && secondPoint != 0 && height != 0 )
-                    secondRelevantLeg = Mathf.Sqrt((secondPoint * secondPoint) + (height * height));
-                if ( secondRelevantLeg == 0 && currentUnknown != 0 && secondUnkownAngle != 0 )
-                    secondRelevantLeg = Calculator.Cos(secondUnkownAngle).f * currentUnknown;
+                if ( secondRelevantLeg == 0 && secondSection != 0 && height != 0 )
+                    secondRelevantLeg = Mathf.Sqrt((secondSection * secondSection) + (height * height));
+                if ( secondRelevantLeg == 0 && hypotenuse != 0 && secondUnkownAngle != 0 )
+                    secondRelevantLeg = Calculator.Cos(secondUnkownAngle).f * hypotenuse;
                 if ( secondRelevantLeg == 0 && firstRelevantLeg != 0 && secondUnkownAngle != 0 )
                     secondRelevantLeg = firstRelevantLeg / Calculator.Tan(secondUnkownAngle).f;
-                if ( secondRelevantLeg == 0 && currentUnknown != 0 && firstUnkownAngle != 0 )
-                    secondRelevantLeg = Calculator.Sin(firstUnkownAngle).f * currentUnknown;
+                if ( secondRelevantLeg == 0 && hypotenuse != 0 && firstUnkownAngle != 0 )
+                    secondRelevantLeg = Calculator.Sin(firstUnkownAngle).f * hypotenuse;
                 if ( secondRelevantLeg == 0 && firstRelevantLeg != 0 && firstUnkownAngle != 0 )
                     secondRelevantLeg = Calculator.Tan(firstUnkownAngle).f * firstRelevantLeg;
-                if ( secondRelevantLeg == 0 && circumference != 0 && currentUnknown != 0 && firstRelevantLeg != 0 )
-                    secondRelevantLeg = circumference - currentUnknown - firstRelevantLeg;
-                if ( secondRelevantLeg == 0 && currentUnknown != 0 && secondPoint != 0 )
-                    secondRelevantLeg = Mathf.Sqrt(currentUnknown * secondPoint);
+                if ( secondRelevantLeg == 0 && circumference != 0 && hypotenuse != 0 && firstRelevantLeg != 0 )
+                    secondRelevantLeg = circumference - hypotenuse - firstRelevantLeg;
+                if ( secondRelevantLeg == 0 && hypotenuse != 0 && secondSection != 0 )
+                    secondRelevantLeg = Mathf.Sqrt(hypotenuse * secondSection);
 
-                if ( area == 0 && currentUnknown != 0 && height != 0 )
-                    area = currentUnknown * height / 2;
+                if ( area == 0 && hypotenuse != 0 && height != 0 )
+                    area = hypotenuse * height / 2;
                 if ( area == 0 && firstRelevantLeg != 0 && secondRelevantLeg != 0 )
                     area = firstRelevantLeg * secondRelevantLeg / 2;
 
-                if ( circumference == 0 && currentUnknown != 0 && firstRelevantLeg != 0 && secondRelevantLeg != 0 )
-                    circumference = currentUnknown + firstRelevantLeg + secondRelevantLeg;
+                if ( circumference == 0 && hypotenuse != 0 && firstRelevantLeg != 0 && secondRelevantLeg != 0 )
+                    circumference = hypotenuse + firstRelevantLeg + secondRelevantLeg;
 
-                if ( height == 0 && currentUnknown != 0 && area != 0 )
-                    height = 2 * area / currentUnknown;
-                if ( height == 0 && secondRelevantLeg != 0 && secondPoint != 0 )
-                    height = Mathf.Sqrt((secondRelevantLeg * secondRelevantLeg) - (secondPoint * secondPoint));
-                if ( height == 0 && firstRelevantLeg != 0 && firstPoint != 0 )
-                    height = Mathf.Sqrt((firstRelevantLeg * firstRelevantLeg) - (firstPoint * firstPoint));
+                if ( height == 0 && hypotenuse != 0 && area != 0 )
+                    height = 2 * area / hypotenuse;
+                if ( height == 0 && secondRelevantLeg != 0 && secondSection != 0 )
+                    height = Mathf.Sqrt((secondRelevantLeg * secondRelevantLeg) - (secondSection * secondSection));
+                if ( height == 0 && firstRelevantLeg != 0 && firstSection != 0 )
+                    height = Mathf.Sqrt((firstRelevantLeg * firstRelevantLeg) - (firstSection * firstSection));
                 // Height theorem h² = p·q: sections 3.2 and 1.8 give h = √5.76 = 2.4.
-                if ( height == 0 && firstPoint != 0 && secondPoint != 0 )
-                    height = Mathf.Sqrt(firstPoint * secondPoint);
+                if ( height == 0 && firstSection != 0 && secondSection != 0 )
+                    height = Mathf.Sqrt(firstSection * secondSection);
 
-                if ( firstPoint == 0 && firstRelevantLeg != 0 && height != 0 )
-                    firstPoint = Mathf.Sqrt((firstRelevantLeg * firstRelevantLeg) - (height * height));
+                if ( firstSection == 0 && firstRelevantLeg != 0 && height != 0 )
+                    firstSection = Mathf.Sqrt((firstRelevantLeg * firstRelevantLeg) - (height * height));
                 // The two sections add up to the hypotenuse: 5 - 1.8 = 3.2.
-                if ( firstPoint == 0 && currentUnknown != 0 && secondPoint != 0 )
-                    firstPoint = currentUnknown - secondPoint;
-                if ( firstPoint == 0 && height != 0 && secondPoint != 0 )
-                    firstPoint = height * height / secondPoint;
-                if ( firstPoint == 0 && firstRelevantLeg != 0 && currentUnknown != 0 )
-                    firstPoint = firstRelevantLeg * firstRelevantLeg / currentUnknown;
+                if ( firstSection == 0 && hypotenuse != 0 && secondSection != 0 )
+                    firstSection = hypotenuse - secondSection;
+                if ( firstSection == 0 && height != 0 && secondSection != 0 )
+                    firstSection = height * height / secondSection;
+                if ( firstSection == 0 && firstRelevantLeg != 0 && hypotenuse != 0 )
+                    firstSection = firstRelevantLeg * firstRelevantLeg / hypotenuse;
 
-                if ( secondPoint == 0 && secondRelevantLeg != 0 && height != 0 )
-                    secondPoint = Mathf.Sqrt((secondRelevantLeg * secondRelevantLeg) - (height * height));
-                if ( secondPoint == 0 && currentUnknown != 0 && firstPoint != 0 )
-                    secondPoint = currentUnknown - firstPoint;
-                if ( secondPoint == 0 && height != 0 && firstPoint != 0 )
-                    secondPoint = height * height / firstPoint;
-                if ( secondPoint == 0 && secondRelevantLeg != 0 && currentUnknown != 0 )
-                    secondPoint = secondRelevantLeg * secondRelevantLeg / currentUnknown;
+                if ( secondSection == 0 && secondRelevantLeg != 0 && height != 0 )
+                    secondSection = Mathf.Sqrt((secondRelevantLeg * secondRelevantLeg) - (height * height));
+                if ( secondSection == 0 && hypotenuse != 0 && firstSection != 0 )
+                    secondSection = hypotenuse - firstSection;
+                if ( secondSection == 0 && height != 0 && firstSection != 0 )
+                    secondSection = height * height / firstSection;
+                if ( secondSection == 0 && secondRelevantLeg != 0 && hypotenuse != 0 )
+                    secondSection = secondRelevantLeg * secondRelevantLeg / hypotenuse;
 
                 #endregion
                 #region Parameter value without lengths
@@ -210,19 +210,19 @@ class Dreieck
                 if ( firstUnkownAngle == 0 && secondUnkownAngle != 0 )
                     firstUnkownAngle = 90 - secondUnkownAngle;
 
-                if ( firstUnkownAngle == 0 && secondRelevantLeg != 0 && currentUnknown != 0 )
-                    firstUnkownAngle = Calculator.Asin(secondRelevantLeg / currentUnknown).f;
-                if ( firstUnkownAngle == 0 && firstRelevantLeg != 0 && currentUnknown != 0 )
-                    firstUnkownAngle = Calculator.Acos(firstRelevantLeg / currentUnknown).f;
+                if ( firstUnkownAngle == 0 && secondRelevantLeg != 0 && hypotenuse != 0 )
+                    firstUnkownAngle = Calculator.Asin(secondRelevantLeg / hypotenuse).f;
+                if ( firstUnkownAngle == 0 && firstRelevantLeg != 0 && hypotenuse != 0 )
+                    firstUnkownAngle = Calculator.Acos(firstRelevantLeg / hypotenuse).f;
                 if ( firstUnkownAngle == 0 && secondRelevantLeg != 0 && firstRelevantLeg != 0 )
                     firstUnkownAngle = Calculator.Atan(secondRelevantLeg / firstRelevantLeg).f;
                 if ( secondUnkownAngle == 0 && firstUnkownAngle != 0 )
                     secondUnkownAngle = 90 - firstUnkownAngle;
 
-                if ( secondUnkownAngle == 0 && firstRelevantLeg != 0 && currentUnknown != 0 )
-                    secondUnkownAngle = Calculator.Asin(firstRelevantLeg / currentUnknown).f;
-                if ( secondUnkownAngle == 0 && secondRelevantLeg != 0 && currentUnknown != 0 )
-                    secondUnkownAngle = Calculator.Acos(secondRelevantLeg / currentUnknown).f;
+                if ( secondUnkownAngle == 0 && firstRelevantLeg != 0 && hypotenuse != 0 )
+                    secondUnkownAngle = Calculator.Asin(firstRelevantLeg / hypotenuse).f;
+                if ( secondUnkownAngle == 0 && secondRelevantLeg != 0 && hypotenuse != 0 )
+                    secondUnkownAngle = Calculator.Acos(secondRelevantLeg / hypotenuse).f;
                 if ( secondUnkownAngle == 0 && firstRelevantLeg != 0 && secondRelevantLeg != 0 )
                     secondUnkownAngle = Calculator.Atan(firstRelevantLeg / secondRelevantLeg).f;
                 // The right angle is set to 90 regardless of input, as this solver only handles
@@ -252,24 +252,24 @@ class Dreieck
         // sides and angles return under the wrong names.
         switch ( hyp ) // Reconvert triangle into rearranged triangle
         {
-            case HypotenusenSeite.c: // c = current unknown
+            case HypotenusenSeite.c: // c = hypotenuse
                 convA = secondRelevantLeg;       // a = second leg
                 convB = firstRelevantLeg;        // b = first leg
-                convC = currentUnknown;        // set known c
+                convC = hypotenuse;        // set known c
                 convAlpha = firstUnkownAngle;    // Originally first unknown angle is alpha
                 convBeta = secondUnkownAngle;    // Originally second unknown angel is beta
                 convGamma = rightAngle;        // Originally known angle gamma
                 break;
-            case HypotenusenSeite.b: // b = current unknown
+            case HypotenusenSeite.b: // b = hypotenuse
                 convA = firstRelevantLeg;
-                convB = currentUnknown;
+                convB = hypotenuse;
                 convC = secondRelevantLeg;
                 convAlpha = secondUnkownAngle;
                 convBeta = rightAngle;
                 convGamma = firstUnkownAngle;
                 break;
             case HypotenusenSeite.a:
-                convA = currentUnknown;
+                convA = hypotenuse;
                 convB = secondRelevantLeg;
                 convC = firstRelevantLeg;
                 convAlpha = rightAngle;
@@ -289,8 +289,8 @@ class Dreieck
             A = area,
             u = circumference,
             h = height,
-            q = firstPoint,
-            p = secondPoint,
+            q = firstSection,
+            p = secondSection,
             Hypotenuse = hyp
         };
     }
