@@ -78,7 +78,7 @@ public class CalculationManager : MonoBehaviour
     public static bool errorInIF = false; // errorInInputfield
     private double UnitConverterResult1, UnitConverterResult2;
 
-    private string e = "Error";
+    private string errorText = "Error";
 
     [Header("Calculator")]
     public TMP_InputField IF_CalculatorInput;
@@ -195,7 +195,7 @@ public class CalculationManager : MonoBehaviour
     private Result GetValue(TMP_InputField IF)
     {
         errorInIF = false;
-        if (IF.text.Length == 0 || IF.text == e)
+        if (IF.text.Length == 0 || IF.text == errorText)
         {
             return new Result(null);
         }
@@ -207,7 +207,7 @@ public class CalculationManager : MonoBehaviour
     /// This shows the error text if the last GetValue call flagged an error, and the formatted
     /// value otherwise.
     /// </summary>
-    private void SetText(TMP_InputField IF, Result value) => IF.text = errorInIF ? e : value.s;
+    private void SetText(TMP_InputField IF, Result value) => IF.text = errorInIF ? errorText : value.s;
 
     /// <summary>
     /// Each field is emptied and made editable again. givenValues is also cleared, so the next
@@ -235,8 +235,8 @@ public class CalculationManager : MonoBehaviour
     /// </summary>
     public void CalculatorInput_OnValueChanged(string str)
     {
-        char[] chArray = str.ToCharArray();
-        char[] chArray2 = lastInput.ToCharArray();
+        char[] newChars = str.ToCharArray();
+        char[] lastChars = lastInput.ToCharArray();
 
         bool breakcondition = false;
         string insertVariables = string.Empty;
@@ -245,13 +245,13 @@ public class CalculationManager : MonoBehaviour
         {
             // Text grew, so a character was typed. If a "(" was typed at the caret, a matching ")"
             // is inserted right after it.
-            if (chArray.Length > chArray2.Length)
+            if (newChars.Length > lastChars.Length)
             {
-                for (int i = 0; i < chArray2.Length; i++)
+                for (int i = 0; i < lastChars.Length; i++)
                 {
-                    if (chArray[i] != chArray2[i])
+                    if (newChars[i] != lastChars[i])
                     {
-                        if (chArray[i] == Convert.ToChar("(") && IF_CalculatorInput.caretPosition == i)
+                        if (newChars[i] == Convert.ToChar("(") && IF_CalculatorInput.caretPosition == i)
                         {
                             lastInput = IF_CalculatorInput.text.Insert(i + 1, ")");
                             IF_CalculatorInput.text = IF_CalculatorInput.text.Insert(i + 1, ")");
@@ -307,13 +307,13 @@ public class CalculationManager : MonoBehaviour
             {
                 // Text shrank, so a character was deleted. If the deleted character was a "(" and
                 // a ")" now sits at the same index, that empty pair's ")" is removed as well.
-                for (int i = 0; i < chArray.Length; i++)
+                for (int i = 0; i < newChars.Length; i++)
                 {
-                    if (chArray[i] != chArray2[i])
+                    if (newChars[i] != lastChars[i])
                     {
-                        if (chArray2[i] == Convert.ToChar("("))
+                        if (lastChars[i] == Convert.ToChar("("))
                         {
-                            if (chArray[i] == Convert.ToChar(")"))
+                            if (newChars[i] == Convert.ToChar(")"))
                             {
                                 lastInput = IF_CalculatorInput.text.Remove(i, 1);
                                 IF_CalculatorInput.text = IF_CalculatorInput.text.Remove(i, 1);
@@ -336,12 +336,12 @@ public class CalculationManager : MonoBehaviour
         // "2π", or exactly π, shown as "π".
         if (new Result(lastValidCalculatorResult / Mathf.PI).i != 0)
         {
-            float result2 = lastValidCalculatorResult / Mathf.PI;
-            print(result2);
-            if (result2 > 0)
-                txt_CalculatorResult.text = result2 == 1 ? "π" : result2.ToString() + "π";
-            else if (result2 < 0)
-                txt_CalculatorResult.text = result2 == -1 ? "-π" : result2.ToString() + "π";
+            float piMultiple = lastValidCalculatorResult / Mathf.PI;
+            print(piMultiple);
+            if (piMultiple > 0)
+                txt_CalculatorResult.text = piMultiple == 1 ? "π" : piMultiple.ToString() + "π";
+            else if (piMultiple < 0)
+                txt_CalculatorResult.text = piMultiple == -1 ? "-π" : piMultiple.ToString() + "π";
         }
         // On success the numeric result, unless shown as a multiple of π, is written in the theme
         // colour. On error the last text stays but turns red.
@@ -747,27 +747,27 @@ public class CalculationManager : MonoBehaviour
     /// </summary>
     public void CalculateKoordinateLineareFunktion()
     {
-        LineareFunktion test = new LineareFunktion
+        LineareFunktion lineareFunktion = new LineareFunktion
         {
             m = GetValue(IF_anstieg),
             n = GetValue(IF_achsenabschnitt),
             xo = GetValue(IF_nullstelleLinF)
         };
 
-        if (test.m.hasValue && test.n.hasValue && (isIFSelected(IF_x1LinF) || isIFSelected(IF_x2LinF)))
+        if (lineareFunktion.m.hasValue && lineareFunktion.n.hasValue && (isIFSelected(IF_x1LinF) || isIFSelected(IF_x2LinF)))
         {
-            Result result1 = test.CalculateKoordinate(GetValue(IF_x1LinF), true);
-            Result result2 = test.CalculateKoordinate(GetValue(IF_x2LinF), true);
+            Result result1 = lineareFunktion.CalculateKoordinate(GetValue(IF_x1LinF), true);
+            Result result2 = lineareFunktion.CalculateKoordinate(GetValue(IF_x2LinF), true);
 
             if (isIFSelected(IF_x1LinF) && result1.hasValue)
                 SetText(IF_y1LinF, result1);
             else if (isIFSelected(IF_x2LinF) && result2.hasValue)
                 SetText(IF_y2LinF, result2);
         }
-        if (test.m.hasValue && test.n.hasValue && (isIFSelected(IF_y1LinF) || isIFSelected(IF_y2LinF)))
+        if (lineareFunktion.m.hasValue && lineareFunktion.n.hasValue && (isIFSelected(IF_y1LinF) || isIFSelected(IF_y2LinF)))
         {
-            Result result1 = test.CalculateKoordinate(GetValue(IF_y1LinF), false);
-            Result result2 = test.CalculateKoordinate(GetValue(IF_y2LinF), false);
+            Result result1 = lineareFunktion.CalculateKoordinate(GetValue(IF_y1LinF), false);
+            Result result2 = lineareFunktion.CalculateKoordinate(GetValue(IF_y2LinF), false);
 
             if (isIFSelected(IF_y1LinF) && result1.hasValue)
                 SetText(IF_x1LinF, result1);
@@ -798,16 +798,16 @@ public class CalculationManager : MonoBehaviour
 
         quadratischeFunktion.CalculateQuadratischeFunktion();
 
-        IF_StreckungQuadrAllg.text = quadratischeFunktion.a.hasValue ? quadratischeFunktion.a.s : e;
-        IF_StreckungQuadrScheitelpunkt.text = quadratischeFunktion.a.hasValue ? quadratischeFunktion.a.s : e;
+        IF_StreckungQuadrAllg.text = quadratischeFunktion.a.hasValue ? quadratischeFunktion.a.s : errorText;
+        IF_StreckungQuadrScheitelpunkt.text = quadratischeFunktion.a.hasValue ? quadratischeFunktion.a.s : errorText;
 
-        IF_dQuadr.text = quadratischeFunktion.d.hasValue ? quadratischeFunktion.d.s : e;
-        IF_eQuadr.text = quadratischeFunktion.e.hasValue ? quadratischeFunktion.e.s : e;
-        IF_bQuadr.text = quadratischeFunktion.b.hasValue ? quadratischeFunktion.b.s : e;
-        IF_cQuadr.text = quadratischeFunktion.c.hasValue ? quadratischeFunktion.c.s : e;
+        IF_dQuadr.text = quadratischeFunktion.d.hasValue ? quadratischeFunktion.d.s : errorText;
+        IF_eQuadr.text = quadratischeFunktion.e.hasValue ? quadratischeFunktion.e.s : errorText;
+        IF_bQuadr.text = quadratischeFunktion.b.hasValue ? quadratischeFunktion.b.s : errorText;
+        IF_cQuadr.text = quadratischeFunktion.c.hasValue ? quadratischeFunktion.c.s : errorText;
 
-        IF_Nullstelle1Quadr.text = quadratischeFunktion.xo1.hasValue ? quadratischeFunktion.xo1.s : e;
-        IF_Nullstelle2Quadr.text = quadratischeFunktion.xo2.hasValue ? quadratischeFunktion.xo2.s : e;
+        IF_Nullstelle1Quadr.text = quadratischeFunktion.xo1.hasValue ? quadratischeFunktion.xo1.s : errorText;
+        IF_Nullstelle2Quadr.text = quadratischeFunktion.xo2.hasValue ? quadratischeFunktion.xo2.s : errorText;
 
         // A single extremum that is a Tiefpunkt gives the first text, and a Hochpunkt gives the
         // swapped one. Both texts split at the vertex x, which is shown as the negated stored X.
@@ -829,18 +829,18 @@ public class CalculationManager : MonoBehaviour
 
     public void CalculateKoordinateQuadratischeFunktion()
     {
-        QuadratischeFunktion test = new QuadratischeFunktion();
+        QuadratischeFunktion quadratischeFunktion = new QuadratischeFunktion();
 
-        test.a = GetValue(IF_StreckungQuadrAllg);
-        test.b = GetValue(IF_bQuadr);
-        test.c = GetValue(IF_cQuadr);
+        quadratischeFunktion.a = GetValue(IF_StreckungQuadrAllg);
+        quadratischeFunktion.b = GetValue(IF_bQuadr);
+        quadratischeFunktion.c = GetValue(IF_cQuadr);
 
         // Evaluating y from x needs all of a, b and c. Only the focused row is written.
-        if (test.a.hasValue && test.b.hasValue && test.c.hasValue && (isIFSelected(IF_x1QuadrF) || isIFSelected(IF_x2QuadrF) || isIFSelected(IF_x3QuadrF)))
+        if (quadratischeFunktion.a.hasValue && quadratischeFunktion.b.hasValue && quadratischeFunktion.c.hasValue && (isIFSelected(IF_x1QuadrF) || isIFSelected(IF_x2QuadrF) || isIFSelected(IF_x3QuadrF)))
         {
-            (Result, Result) y1 = test.CalculateKoordinate(GetValue(IF_x1QuadrF), true);
-            (Result, Result) y2 = test.CalculateKoordinate(GetValue(IF_x2QuadrF), true);
-            (Result, Result) y3 = test.CalculateKoordinate(GetValue(IF_x3QuadrF), true);
+            (Result, Result) y1 = quadratischeFunktion.CalculateKoordinate(GetValue(IF_x1QuadrF), true);
+            (Result, Result) y2 = quadratischeFunktion.CalculateKoordinate(GetValue(IF_x2QuadrF), true);
+            (Result, Result) y3 = quadratischeFunktion.CalculateKoordinate(GetValue(IF_x3QuadrF), true);
 
             if (isIFSelected(IF_x1QuadrF) && y1.Item1.hasValue)
                 SetText(IF_y1QuadrF, y1.Item1);
@@ -852,11 +852,11 @@ public class CalculationManager : MonoBehaviour
 
         // Solving for x from a y value can give two x values. They are written together as "x1;
         // x2".
-        if (test.a.hasValue && test.b.hasValue && test.c.hasValue && (isIFSelected(IF_y1QuadrF) || isIFSelected(IF_y2QuadrF) || isIFSelected(IF_y3QuadrF)))
+        if (quadratischeFunktion.a.hasValue && quadratischeFunktion.b.hasValue && quadratischeFunktion.c.hasValue && (isIFSelected(IF_y1QuadrF) || isIFSelected(IF_y2QuadrF) || isIFSelected(IF_y3QuadrF)))
         {
-            (Result, Result) x1 = test.CalculateKoordinate(GetValue(IF_y1QuadrF), false);
-            (Result, Result) x2 = test.CalculateKoordinate(GetValue(IF_y2QuadrF), false);
-            (Result, Result) x3 = test.CalculateKoordinate(GetValue(IF_y3QuadrF), false);
+            (Result, Result) x1 = quadratischeFunktion.CalculateKoordinate(GetValue(IF_y1QuadrF), false);
+            (Result, Result) x2 = quadratischeFunktion.CalculateKoordinate(GetValue(IF_y2QuadrF), false);
+            (Result, Result) x3 = quadratischeFunktion.CalculateKoordinate(GetValue(IF_y3QuadrF), false);
 
             if (isIFSelected(IF_y1QuadrF) && x1.Item1.hasValue)
                 SetText(IF_x1QuadrF, new Result(x1.Item1.s + "; " + x1.Item2.s));
@@ -941,7 +941,7 @@ public class CalculationManager : MonoBehaviour
                     break;
             }
             if (errorInIF)
-                IF_Einheiten_rechts.text = e;
+                IF_Einheiten_rechts.text = errorText;
         }
         else if (isIFSelected(IF_Einheiten_rechts) && !changedIF)
         {
@@ -976,7 +976,7 @@ public class CalculationManager : MonoBehaviour
                     break;
             }
             if (errorInIF)
-                IF_Einheiten_links.text = e;
+                IF_Einheiten_links.text = errorText;
         }
 
         // Results are written into the field the user is not typing in, so the text being typed is

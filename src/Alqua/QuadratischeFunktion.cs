@@ -105,10 +105,10 @@ namespace Alqua
             }
             else if (!x && wert.hasValue)
             {
-                Result tempVar = new Result(-b.d / (2 * a.d));
-                Result tempVar2 = new Result(Calculator.Sq(b.f / (2 * a.f)).d + (wert.d / a.d - c.d / a.d));
-                Result tempVar3 = Calculator.Sqrt(tempVar2.f);
-                return (Calculator.Round(tempVar.f - tempVar3.f, 3), Calculator.Round(tempVar.f + tempVar3.f, 3));
+                Result scheitelX = new Result(-b.d / (2 * a.d));
+                Result radikand = new Result(Calculator.Sq(b.f / (2 * a.f)).d + (wert.d / a.d - c.d / a.d));
+                Result wurzel = Calculator.Sqrt(radikand.f);
+                return (Calculator.Round(scheitelX.f - wurzel.f, 3), Calculator.Round(scheitelX.f + wurzel.f, 3));
             }
             else
                 return (new Result(), new Result());
