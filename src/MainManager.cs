@@ -250,44 +250,44 @@ public class MainManager : MonoBehaviour
 
     public void LoadSettings()
     {
-        AccountManager.Settings d = AccountManager.settings; //User information
+        AccountManager.Settings settings = AccountManager.settings; //User information
 
-        SettingsManager c = GameObject.FindObjectOfType<SettingsManager>();
-        c.SaveUsername(d.userdata.username);
+        SettingsManager settingsManager = GameObject.FindObjectOfType<SettingsManager>();
+        settingsManager.SaveUsername(settings.userdata.username);
         // The language, appearance and permission enum values index the toggle arrays directly, so
         // each array must follow its enum's order and length.
-        c.toggles_language[(int)d.userdata.language].isOn = true;
-        c.toggles_appearance[(int)d.userdata.appearance].isOn = true;
-        c.toggles_permission[(int)d.userdata.permissionState].isOn = true;
+        settingsManager.toggles_language[(int)settings.userdata.language].isOn = true;
+        settingsManager.toggles_appearance[(int)settings.userdata.appearance].isOn = true;
+        settingsManager.toggles_permission[(int)settings.userdata.permissionState].isOn = true;
 
-        c.SetLanguage((int)d.userdata.language);
-        c.SetAppearanceMode((int)d.userdata.appearance);
-        c.SetMainMenuButtons();
+        settingsManager.SetLanguage((int)settings.userdata.language);
+        settingsManager.SetAppearanceMode((int)settings.userdata.appearance);
+        settingsManager.SetMainMenuButtons();
 
-        c.SaveFullScreen(d.userdata.fullScreen);
+        settingsManager.SaveFullScreen(settings.userdata.fullScreen);
 
         // Autostart is read from whether a shortcut exists in the Startup folder, not from the
         // saved value, and the saved value is then overwritten to match.
         toggle_autostart.isOn = System.IO.File.Exists(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Startup), Application.productName + ".lnk"));
-        d.userdata.autoStart = toggle_autostart.isOn;
+        settings.userdata.autoStart = toggle_autostart.isOn;
 
-        toggle_showtoday.isOn = d.schoolCalendar.showToday;
-        toggle_showyesterday.isOn = d.schoolCalendar.showYesterday;
-        toggle_compactMode.isOn = d.schoolCalendar.compactMode;
-        toggle_fullVersion.isOn = d.vertretungsplan.fullVersion;
-        toggle_fullScreen.isOn = d.userdata.fullScreen;
-        toggle_autoCompletion.isOn = d.calculator.autoCompletion;
-        toggle_insertVariables.isOn = d.calculator.insertVariables;
+        toggle_showtoday.isOn = settings.schoolCalendar.showToday;
+        toggle_showyesterday.isOn = settings.schoolCalendar.showYesterday;
+        toggle_compactMode.isOn = settings.schoolCalendar.compactMode;
+        toggle_fullVersion.isOn = settings.vertretungsplan.fullVersion;
+        toggle_fullScreen.isOn = settings.userdata.fullScreen;
+        toggle_autoCompletion.isOn = settings.calculator.autoCompletion;
+        toggle_insertVariables.isOn = settings.calculator.insertVariables;
 
-        slider_maxDays.value = d.schoolCalendar.maxDays;
-        slider_maxEvents.value = d.schoolCalendar.maxEvents;
-        slider_refreshTime.value = d.schoolCalendar.calendarRefreshTimeSpan;
+        slider_maxDays.value = settings.schoolCalendar.maxDays;
+        slider_maxEvents.value = settings.schoolCalendar.maxEvents;
+        slider_refreshTime.value = settings.schoolCalendar.calendarRefreshTimeSpan;
 
-        slider_decimals.value = d.calculator.decimals;
+        slider_decimals.value = settings.calculator.decimals;
 
-        slider_zoom.value = d.userdata.zoom;
+        slider_zoom.value = settings.userdata.zoom;
         // Zoom is applied after the slider is set, so it takes the restored value.
-        c.Screen_SaveZoom();
+        settingsManager.Screen_SaveZoom();
     }
 
     public void Quit(){ //Wird durch Button aufgerufen -> MainMenu -> exitButton

@@ -11,10 +11,10 @@ public class Password
     {
         var crypt = new System.Security.Cryptography.SHA256Managed();
         var hash = new System.Text.StringBuilder();
-        byte[] crypRes = crypt.ComputeHash(System.Text.Encoding.UTF8.GetBytes(str));
-        foreach (var bit in crypRes)
+        byte[] hashBytes = crypt.ComputeHash(System.Text.Encoding.UTF8.GetBytes(str));
+        foreach (var hashByte in hashBytes)
         {
-            hash.Append(bit.ToString("x2"));
+            hash.Append(hashByte.ToString("x2"));
         }
         return hash.ToString();
     }

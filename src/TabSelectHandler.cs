@@ -5,10 +5,10 @@ public class TabSelectHandler : MonoBehaviour
 {
     void Start()
     {
-        GetComponent<Toggle>().onValueChanged.AddListener(ef);
+        GetComponent<Toggle>().onValueChanged.AddListener(OnToggleValueChanged);
     }
 
-    void ef(bool sel) => OnTabPressed(sel);
+    void OnToggleValueChanged(bool sel) => OnTabPressed(sel);
 
     public void OnTabPressed(bool sel)
     {

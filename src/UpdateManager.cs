@@ -49,10 +49,10 @@ class UpdateManager
 
             manager.txt_updateState.text = LanguageManager.SetText("Installiere Updates", "Installing Updates");
 
-            int nmbr = new System.Random().Next(1000, 10000);
+            int randomNumber = new System.Random().Next(1000, 10000);
             string currentApplicationPath = Path.GetDirectoryName(Application.dataPath);
-            string sourcePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), $"SchoolAppBuild-{ latestVersion }-zip{ nmbr}.zip");
-            string copyPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), $"SchoolAppBuild-{latestVersion }-folder{ nmbr }");
+            string sourcePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), $"SchoolAppBuild-{ latestVersion }-zip{ randomNumber}.zip");
+            string copyPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), $"SchoolAppBuild-{latestVersion }-folder{ randomNumber }");
             string destinationOriginPath = Path.Combine(Directory.GetParent(Path.GetDirectoryName(Application.dataPath)).FullName, "SchoolApp-" + latestVersion);
             string destinationPath = destinationOriginPath;
 

@@ -172,26 +172,26 @@ public class VertretungsplanManager : MonoBehaviour
         {
             if (item.Name == "kopf") //head at the beginning :|
             {
-                foreach (XmlNode item2 in item.ChildNodes)
+                foreach (XmlNode child in item.ChildNodes)
                 {
-                    if (item2.Name == "titel") //title (which day)
+                    if (child.Name == "titel") //title (which day)
                     {
                         // An empty class means the full plan; the title then shows without a class
                         // prefix.
                         if (requestedKlasse == "")
-                            txt_VetretungsplanSpecification.text = item2.InnerText;
+                            txt_VetretungsplanSpecification.text = child.InnerText;
                         else
-                            txt_VetretungsplanSpecification.text = requestedKlasse + " - " + item2.InnerText;
+                            txt_VetretungsplanSpecification.text = requestedKlasse + " - " + child.InnerText;
                     }
                 }
             }
             if (item.Name == "haupt") //announcements
             {
-                foreach (XmlNode item2 in item.ChildNodes)
+                foreach (XmlNode child in item.ChildNodes)
                 {
                     // A substring match on the first child, so an empty requested class matches
                     // every row, and a class like "5" also matches "15".
-                    if (item2.ChildNodes.Item(0).InnerText.Contains(requestedKlasse)) //search for selected classnumber
+                    if (child.ChildNodes.Item(0).InnerText.Contains(requestedKlasse)) //search for selected classnumber
                     {
                         if (changes == 0)
                         {
@@ -203,12 +203,12 @@ public class VertretungsplanManager : MonoBehaviour
                         // Each row is read by position: class, lesson, subject, teacher, room,
                         // info. A row with fewer than six children makes Item return null and
                         // throws.
-                        klasse = item2.ChildNodes.Item(0).InnerText;
-                        stunde = item2.ChildNodes.Item(1).InnerText;
-                        fach = item2.ChildNodes.Item(2).InnerText;
-                        lehrer = item2.ChildNodes.Item(3).InnerText;
-                        raum = item2.ChildNodes.Item(4).InnerText;
-                        info = item2.ChildNodes.Item(5).InnerText;
+                        klasse = child.ChildNodes.Item(0).InnerText;
+                        stunde = child.ChildNodes.Item(1).InnerText;
+                        fach = child.ChildNodes.Item(2).InnerText;
+                        lehrer = child.ChildNodes.Item(3).InnerText;
+                        raum = child.ChildNodes.Item(4).InnerText;
+                        info = child.ChildNodes.Item(5).InnerText;
 
                         //Unsettable values
                         if (stunde.Length == 0)
@@ -222,24 +222,24 @@ public class VertretungsplanManager : MonoBehaviour
                         //Create a new Field and Text
                         GameObject currentField = Instantiate(field_Änderungen, scrollviewLayoutGroup_vertretungsplan.transform, false);
                         //Set Text
-                        foreach (TMP_Text children in currentField.GetComponentsInChildren<TMP_Text>())
+                        foreach (TMP_Text label in currentField.GetComponentsInChildren<TMP_Text>())
                         {
                             // Labels are matched by name substring in the field prefab, so a child
                             // name containing two keywords gets the later value.
-                            if (children.gameObject.name.ToLower().Contains("klasse"))
-                                children.text = klasse;
-                            if (children.gameObject.name.ToLower().Contains("stunde"))
-                                children.text = stunde;
-                            if (children.gameObject.name.ToLower().Contains("fach"))
-                                children.text = fach;
-                            if (children.gameObject.name.ToLower().Contains("lehrer"))
-                                children.text = lehrer;
-                            if (children.gameObject.name.ToLower().Contains("raum"))
-                                children.text = raum;
-                            if (children.gameObject.name.ToLower().Contains("info"))
-                                children.text = info;
+                            if (label.gameObject.name.ToLower().Contains("klasse"))
+                                label.text = klasse;
+                            if (label.gameObject.name.ToLower().Contains("stunde"))
+                                label.text = stunde;
+                            if (label.gameObject.name.ToLower().Contains("fach"))
+                                label.text = fach;
+                            if (label.gameObject.name.ToLower().Contains("lehrer"))
+                                label.text = lehrer;
+                            if (label.gameObject.name.ToLower().Contains("raum"))
+                                label.text = raum;
+                            if (label.gameObject.name.ToLower().Contains("info"))
+                                label.text = info;
 
-                            children.color = AppearanceManager.SetColor(Color.black, Color.white);
+                            label.color = AppearanceManager.SetColor(Color.black, Color.white);
                         }
 
                         changes++;
@@ -260,8 +260,8 @@ public class VertretungsplanManager : MonoBehaviour
             String zusÄndText = String.Empty;
             if (item.Name == "fuss") //additional information
             {
-                foreach (XmlNode item2 in item.ChildNodes)
-                    zusÄndText += item2.InnerText + "\n";
+                foreach (XmlNode child in item.ChildNodes)
+                    zusÄndText += child.InnerText + "\n";
 
                 if (zusÄndText != String.Empty)
                 {

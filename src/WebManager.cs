@@ -116,11 +116,11 @@ public class WebManager : MonoBehaviour
             if (!old.Contains(file))
             {
                 // Each unseen news item is fetched and shown once, then marked as opened.
-                HttpRequest str = await new HttpRequest(QuaroLia.websiteUrl + "assets/news/" + file + ".txt", true, true).GetStringAsync();
+                HttpRequest newsRequest = await new HttpRequest(QuaroLia.websiteUrl + "assets/news/" + file + ".txt", true, true).GetStringAsync();
                 // A news text that could not be fetched stays unopened, so it is offered again.
-                if (!str.status.requestSuccess) continue;
+                if (!newsRequest.status.requestSuccess) continue;
                 old.Add(file);
-                ExceptionHandler.ShowPopUp(new(LanguageManager.SetText("Hey, es gibt Neuigkeiten für dich!", "Hey, there are some news for you!"), str.content.ToString(), PopUpData.Type.black, ""));
+                ExceptionHandler.ShowPopUp(new(LanguageManager.SetText("Hey, es gibt Neuigkeiten für dich!", "Hey, there are some news for you!"), newsRequest.content.ToString(), PopUpData.Type.black, ""));
             }
         }
 
