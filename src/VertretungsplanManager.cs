@@ -76,16 +76,6 @@ public class VertretungsplanManager : MonoBehaviour
         /*---------------Get String specifier for the selected weekday in several languages-----------------*/
         #region Get String specifier
 
-        Dictionary<string, float> weekDays = new()
-        {
-                { "Mo", 1 },
-                { "Di", 2 },
-                { "Mi", 3 },
-                { "Do", 4 },
-                { "Fr", 5 },
-                { "Sa", 5 },
-                { "So", 5 },
-        };
         Dictionary<string, string> weekDaysEng = new()
             {
                 { "Mon", "Mo"},
@@ -295,16 +285,6 @@ public class VertretungsplanManager : MonoBehaviour
         /*------------Get Weekday----------------*/
         string wochentagKürzel = null;
 
-        Dictionary<string, float> weekDays = new()
-        {
-                { "Mo", 1 },
-                { "Di", 2 },
-                { "Mi", 3 },
-                { "Do", 4 },
-                { "Fr", 5 },
-                { "Sa", 5 },
-                { "So", 5 },
-        };
         Dictionary<string, string> weekDaysEng = new()
             {
                 { "Mon", "Mo"},
