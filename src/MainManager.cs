@@ -311,8 +311,8 @@ public class MainManager : MonoBehaviour
         switch (new System.Random().Next(0,2)){ //0: Tipp, 1: Fact
             case 0: //TIPP
                 messageArray.Add(tipp_0[lan]);
-                // Permission values rank basic < 1 < 2, so higher permissions see every lower
-                // tier's texts as well as their own.
+                // Permission values rank basic < school < klasse, so higher permissions see every
+                // lower tier's texts as well as their own.
                 if(perm >= (int)AccountManager.PermissionState.school) messageArray.Add(tipp_1[lan]); //Authentifiziert oder mehr?
                 if(perm >= (int)AccountManager.PermissionState.klasse) messageArray.Add(tipp_2[lan]); //Betatester?
                 title = "Tipp:";
@@ -334,12 +334,6 @@ public class MainManager : MonoBehaviour
         // the next round still run.
         if(messages.Count > 0){
             int index = new System.Random().Next(0,messages.Count);
-                if(messages[index].Trim().Length == 0){
-                    // Every entry at the chosen index must have non-whitespace text; blank entries
-                    // are not collected above, so this re-roll is not reached.
-                    ShowInformation();
-                    return;
-                }
             Instantiate(informationPopUp.gameObject.transform, canvas.transform).GetComponent<PopUp>().DisplayInformation(new InformationData(title, messages[index], false, 7));
         }
         // Waits between 60 and 119 seconds, since Next's upper bound is exclusive, then schedules
